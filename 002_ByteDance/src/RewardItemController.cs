@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Display row for one reward: a diamond amount or a gun skin model.
+/// </summary>
+public class RewardItemController : MonoBehaviour
+{
+    public Image DiamondIcon;
+
+    public Text RewardText;
+
+
+    public void InitDiamondReward(int cout)
+    {
+        RewardText.text = "+" + cout + "钻";
+    }
+
+    public void InitSkinReward(int level, int skinID)
+    {
+        // Indexed by level then skin id; both must exist in the config.
+        SkinConfig skinConfig = ConfigManager.Instance.skinConfig[level][skinID];
+
+        RewardText.text = skinConfig.Name;
+
+        string name = SkinManager.Instance.GetSkinPrefabName(level, skinID);
+        GameObject go = ResourceManager.Instance.LoadResource("ShopGunItem/" + name);
+        if (!go)
+        {
+            go = ResourceManager.Instance.LoadResource("ShopGunItem/" + "Mauser");
+        }
+
+        // The component is added to the loaded resource, so every later instance from it carries
+        // it too.
+        UIDepth uIDepth = go.AddComponent<UIDepth>();
+        uIDepth.isUI = true;
+        uIDepth.order = 3002;
+
+        GameObject item = Instantiate(go, DiamondIcon.transform);
+    }
+}
