@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using LogicSpace;
 using GARRIVAN;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

@@ -6,7 +6,6 @@ using UnityEngine.Networking;
 using UnityEngine.UI;
 using DG.Tweening;
 using ByteDance.Union;
-using SuperScrollView;
 using ElreRel;
 
 /// <summary>

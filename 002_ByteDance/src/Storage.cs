@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using UnityEngine;
-using GameType;
+using static GameType;
 using static GameConst;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using UnityEngine;
-using GameType;
+using static GameType;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Threading;

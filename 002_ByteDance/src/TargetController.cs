@@ -1,6 +1,5 @@
 using DG.Tweening;
 using SolsaNor;
-using Unity.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -46,7 +46,7 @@ public class TaskCompeleteDialogController : MonoBehaviour
     private void _clickCloseButton() {
         // Closing forfeits nothing. The tip points to where the reward can still be claimed, which
         // depends on the task type.
-        if (TutorialStepManager.Instance.taskType == TaskType.EPIC) {
+        if (TutorialStepManager.Instance.taskType == GameType.TaskType.theme) {
             GloablCanvasManager.Instance.ShowTips("在“枪神挑战”里，可继续领取奖励");
         } else {
             GloablCanvasManager.Instance.ShowTips("在“任务”里，可继续领取奖励");
@@ -90,7 +90,7 @@ public class TaskCompeleteDialogController : MonoBehaviour
     /// only once.
     /// </summary>
     private void _getAward() {
-        if (TutorialStepManager.Instance.taskType == TaskType.EPIC) {
+        if (TutorialStepManager.Instance.taskType == GameType.TaskType.theme) {
             ThemeManager.Instance.GetTaskPrize(TutorialStepManager.Instance.taskData.type);
         } else {
             TaskManager.Instance.GetTaskPrize(TutorialStepManager.Instance.taskData.type);

@@ -1,4 +1,4 @@
-using GameType;
+using static GameType;
 using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json;

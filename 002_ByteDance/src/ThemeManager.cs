@@ -1,4 +1,4 @@
-using GameType;
+using static GameType;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;

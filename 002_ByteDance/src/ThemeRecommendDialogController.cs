@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ByteDance.Union;
 using ElreRel;
-using PureMVC.Patterns;
 using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
 

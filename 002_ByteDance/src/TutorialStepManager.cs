@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameType;
+using static GameType;
 
 /// <summary>
 /// Singleton for tutorial progress and per-run UI flags. Only tutorialStep is written into the

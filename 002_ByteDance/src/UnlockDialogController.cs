@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using ByteDance.Union;
 using ElreRel;
-using PureMVC.Core;
-using PureMVC.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using ByteDance.Union;
 using DG.Tweening;
-using DG.Tweening.Core;
 using ElreRel;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

@@ -2,8 +2,6 @@ using ByteDance.Union;
 using System;
 using System.Collections.Generic;
 using ElreRel;
-using ElreRel.Util.MD5;
-using ElreRel.Util.Time;
 using UnityEngine;
 
 

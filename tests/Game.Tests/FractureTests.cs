@@ -1,0 +1,140 @@
+using System;
+using SolsaNor;
+using UnityEngine;
+using Xunit;
+
+public class FractureTests
+{
+    static readonly Vector3 BoxCenter = new Vector3(0.5f, 0f, 0f);
+    static readonly Vector3 BoxSize = new Vector3(2f, 1f, 1.5f);
+    const double Epsilon = 1e-4;
+
+    // A closed box: 24 vertices (4 a face, with the face's normal and uv), 12 outward triangles.
+    static Mesh BoxMesh(Vector3 center, Vector3 size)
+    {
+        var vertices = new Vector3[24];
+        var normals = new Vector3[24];
+        var uv = new Vector2[24];
+        var triangles = new int[36];
+        Vector3[] axes = { Vector3.right, Vector3.up, Vector3.forward };
+        float[] su = { -1, 1, 1, -1 }, sv = { -1, -1, 1, 1 };
+        int face = 0;
+        for (int a = 0; a < 3; a++)
+        {
+            for (int sign = 1; sign >= -1; sign -= 2)
+            {
+                Vector3 n = axes[a] * sign, u = axes[(a + 1) % 3], v = axes[(a + 2) % 3];
+                if (sign < 0) { Vector3 t = u; u = v; v = t; }
+                for (int k = 0; k < 4; k++)
+                {
+                    vertices[face * 4 + k] = center + Vector3.Scale(n + u * su[k] + v * sv[k], size * 0.5f);
+                    normals[face * 4 + k] = n;
+                    uv[face * 4 + k] = new Vector2((su[k] + 1) / 2, (sv[k] + 1) / 2);
+                }
+                int[] quad = { 0, 1, 2, 0, 2, 3 };
+                for (int k = 0; k < 6; k++) triangles[face * 6 + k] = face * 4 + quad[k];
+                face++;
+            }
+        }
+        var mesh = new Mesh { vertices = vertices, normals = normals, uv = uv };
+        mesh.triangles = triangles;
+        return mesh;
+    }
+
+    // Checks that every piece lies in the box and is closed (caps included): the signed
+    // tetrahedron volumes of all the pieces' triangles add up to the box's volume.
+    static void AssertPiecesFillBox(AsyncFractureOperation operation, int expectedPieces)
+    {
+        Assert.Equal(expectedPieces, operation.Pieces.Count);
+        Vector3 min = BoxCenter - BoxSize * 0.5f, max = BoxCenter + BoxSize * 0.5f;
+        double total = 0;
+        foreach (FracturePiece piece in operation.Pieces)
+        {
+            Assert.True(piece.Triangles[piece.Triangles.Length - 1].Count > 0, "a piece has no cap");
+            double volume = 0;
+            foreach (DynamicArray<int> tris in piece.Triangles)
+            {
+                for (int t = 0; t < tris.Count; t += 3)
+                {
+                    Double3 p0 = piece.Positions[tris[t]] * (1 / operation.ScaleFactor);
+                    Double3 p1 = piece.Positions[tris[t + 1]] * (1 / operation.ScaleFactor);
+                    Double3 p2 = piece.Positions[tris[t + 2]] * (1 / operation.ScaleFactor);
+                    volume += Double3.Dot(p0, Double3.Cross(p1, p2)) / 6;
+                    foreach (Double3 p in new[] { p0, p1, p2 })
+                    {
+                        Assert.InRange(p.x, min.x - Epsilon, max.x + Epsilon);
+                        Assert.InRange(p.y, min.y - Epsilon, max.y + Epsilon);
+                        Assert.InRange(p.z, min.z - Epsilon, max.z + Epsilon);
+                    }
+                }
+            }
+            Assert.True(volume > 0, "a piece is inside out or empty");
+            total += volume;
+        }
+        double boxVolume = BoxSize.x * BoxSize.y * BoxSize.z;
+        Assert.InRange(total, boxVolume * (1 - 1e-4), boxVolume * (1 + 1e-4));
+    }
+
+    [Fact]
+    public void BoxBreaksIntoClosedPiecesThatFillIt()
+    {
+        Engine.Init();
+        var details = new FractureDetails { Mesh = BoxMesh(BoxCenter, BoxSize), NumPieces = 3, NumIterations = 2, FractureCenter = BoxCenter, FractureRadius = 0.3f };
+
+        AsyncFractureOperation operation = FractureBuilder.Fracture(details);
+
+        Assert.True(operation.IsComplete);
+        AssertPiecesFillBox(operation, 9);
+    }
+
+    [Fact]
+    public void AsynchronousFractureCompletes()
+    {
+        Engine.Init();
+        var details = new FractureDetails { Mesh = BoxMesh(BoxCenter, BoxSize), NumPieces = 2, NumIterations = 2, FractureCenter = BoxCenter, FractureRadius = 0.3f, Asynchronous = true };
+
+        AsyncFractureOperation operation = FractureBuilder.Fracture(details);
+
+        Assert.True(Engine.RunUntil(() => operation.IsComplete, 600));
+        AssertPiecesFillBox(operation, 4);
+    }
+
+    [Fact]
+    public void FractureGeometryReplacesTheBoxWithRigidbodyPieces()
+    {
+        Engine.Init();
+        var box = new GameObject("Box");
+        box.transform.position = new Vector3(3, 0, 0);
+        box.transform.localScale = new Vector3(2, 1, 1);
+        box.AddComponent<MeshFilter>().sharedMesh = BoxMesh(Vector3.zero, Vector3.one);
+        var renderer = box.AddComponent<MeshRenderer>();
+        var collider = box.AddComponent<BoxCollider>();
+        var fracture = box.AddComponent<FractureGeometry>();
+        fracture.NumPieces = 2;
+        fracture.NumIterations = 2;
+
+        AsyncFractureResult result = fracture.Fracture(new Vector3(0.1f, 0f, 0f));
+
+        Assert.True(Engine.RunUntil(() => result.IsComplete, 600));
+        Transform root = result.PiecesRoot.transform;
+        Assert.Equal(box.transform, root.parent);
+        Assert.Equal(4, root.childCount);
+        foreach (Transform piece in root)
+        {
+            Assert.NotNull(piece.GetComponent<Rigidbody>());
+            Mesh mesh = piece.GetComponent<MeshFilter>().sharedMesh;
+            Assert.Equal(2, mesh.subMeshCount);
+            Assert.Equal(2, piece.GetComponent<MeshRenderer>().sharedMaterials.Length);
+            foreach (Vector3 v in mesh.vertices)
+            {
+                // The world box is 2 x 1 x 1 around (3, 0, 0).
+                Vector3 world = piece.TransformPoint(v);
+                Assert.InRange(world.x, 2f - 1e-3f, 4f + 1e-3f);
+                Assert.InRange(Math.Abs(world.y), 0f, 0.5f + 1e-3f);
+                Assert.InRange(Math.Abs(world.z), 0f, 0.5f + 1e-3f);
+            }
+        }
+        Assert.False(renderer.enabled);
+        Assert.False(collider.enabled);
+    }
+}

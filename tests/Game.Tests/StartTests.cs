@@ -1,0 +1,41 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void StartReachesMainSceneWithConfigurationAndNewSave()
+        {
+            GameHarness.Start();
+
+            Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+            Assert.NotEmpty(ConfigManager.Instance.gameLevelConfig);
+            Assert.Equal(50, ConfigManager.Instance.shopInfo.goldCost.Length);
+            Assert.Equal(50, ConfigManager.Instance.GetGunInfomationConfig(50).ID);
+            Assert.Equal(0, ConfigManager.Instance.AuditStatus);
+            var storage = StorageManager.Instance.storage;
+            Assert.Equal(1, storage.level);
+            Assert.Equal(GameConst.Instance.GetDefaultGold, storage.gold);
+        }
+
+        [Fact]
+        public void SyncedSaveIsWhatTheNextStartRestores()
+        {
+            string dataDir = GameHarness.NewDataDir();
+            GameHarness.Start(dataDir);
+            StorageManager.Instance.storage.gold = 12345;
+            StorageManager.Instance.storage.diamond = 77;
+            StorageManager.Instance.SyncData();
+            Assert.True(Engine.RunUntil(() => NativeSdk.Native.Reports.Any(r => r.StartsWith("archive_saved")), 100));
+
+            GameHarness.Start(dataDir);
+
+            Assert.Equal(12345, StorageManager.Instance.storage.gold);
+            Assert.Equal(77, StorageManager.Instance.storage.diamond);
+        }
+    }
+}
