@@ -72,6 +72,7 @@ public class StorageManager
 
         // Example: after loading version 7, the next two syncs send 8 and 9.
         int newVersion = Interlocked.Increment(ref _version);
+        _storage.version = newVersion;
 
         var entstorage = JObject.FromObject(_storage);
 

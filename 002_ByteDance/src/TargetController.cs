@@ -372,7 +372,7 @@ public class TargetController : MonoBehaviour
         }
     }
 
-    private void OnDestory()
+    private void OnDestroy()
     {
         transform.DOKill();
         if(OnTargetDestory != null)

@@ -15,7 +15,11 @@ namespace Player
         {
             Engine.Scenes[FirstScene] = StartScene;
             Engine.Scenes["MainScene"] = MainScene;
+            ShootingScenes();
         }
+
+        /// <summary>Registers the shooting scenes (levels, theme levels, the ranges).</summary>
+        static partial void ShootingScenes();
 
         /// <summary>A scene object, under parent when given.</summary>
         static GameObject Obj(string name, GameObject parent = null, string tag = null)
