@@ -32,7 +32,8 @@ namespace Player
                 catch (Exception e) { Console.WriteLine("! " + e.Message); }
             }
             if (!Engine.QuitRequested) Application.Quit();
-            Engine.RunFrames(1);
+            // What the scripts handed to the native side on quit (the save) finishes before exit.
+            for (int i = 0; i < 2000 && NativeSdk.LWPlayerActivity.Busy; i++) System.Threading.Thread.Sleep(1);
             return 0;
         }
 
