@@ -209,7 +209,7 @@ public class ShopController : MonoBehaviour
     public void UpdateShopItem() {
         for (int i = 0; i < _shopItemControllers.Count; i++)
         {
-            _shopItemControllers[i].UpdatePriceInfo();
+            _shopItemControllers[i].UpdatePrice();
         }
     }
     private void _freeGet()

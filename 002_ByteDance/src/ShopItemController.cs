@@ -134,8 +134,6 @@ public class ShopItemController : MonoBehaviour
         if (!(PrivilegeManager.Instance.depreciateGate > 0)) return;
         DepreciateBg.SetActive(true);
         DepreciateText.text = "降价" + (PrivilegeManager.Instance.depreciateGate * 100f) + "%";
-        // Applied after the base price is computed, so calling this twice without UpdatePrice
-        // discounts twice.
         _price = _price * (1 - PrivilegeManager.Instance.depreciateGate);
         PriceText.text = EarningsManager.Instance.NumberFormat(_price);
     }
