@@ -58,14 +58,14 @@ public class DialDialogController : MonoBehaviour {
     /// dial timer events.
     /// </summary>
     private void OnEnable() {
-        EarningsManager.Instance.DialCountAdd += _updateTimeText;
+        EarningsManager.Instance.DialCountAdd += _updateCountText;
         EarningsManager.Instance.DialTimeChange += _updateTimeText;
         BUAdManager.Instance.OnRewardVerify += _getFreeReward;
         BUAdManager.Instance.OnRewardAdClose += _onVideoClose;
     }
 
     private void OnDisable() {
-        EarningsManager.Instance.DialCountAdd -= _updateTimeText;
+        EarningsManager.Instance.DialCountAdd -= _updateCountText;
         EarningsManager.Instance.DialTimeChange -= _updateTimeText;
         BUAdManager.Instance.OnRewardVerify -= _getFreeReward;
         BUAdManager.Instance.OnRewardAdClose -= _onVideoClose;
@@ -150,8 +150,8 @@ public class DialDialogController : MonoBehaviour {
     // 如果用到更方便
     private string _videoCode = "923369983";
     /// <summary>
-    /// Only a verified reward for this code starts a spin; any other code or an unverified one just
-    /// shows a tip. Either way the click lock is released.
+    /// Only a verified reward for this code starts a spin; an unverified one just shows a tip.
+    /// Either way the click lock is released.
     /// </summary>
     private void _getFreeReward(String code, RewardVideoAd rewardAD, bool verify, int rewardNum, String rewardName) {
         if (code.Equals(_videoCode)) {
@@ -161,8 +161,6 @@ public class DialDialogController : MonoBehaviour {
                 GloablCanvasManager.Instance.ShowTips("视频播放异常，无奖励提供");
             }
 
-        } else {
-            GloablCanvasManager.Instance.ShowTips("视频播放异常，无奖励提供");
         }
         _canClick = true;
     }

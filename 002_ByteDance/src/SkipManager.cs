@@ -1,9 +1,35 @@
-// SKELETON (issue 6): members from the callers; behaviour still to be written.
+using ElreRel;
+
+/// <summary>
+/// The rating prompt's store link: Init points url at the game's TapTap page and OpenTapTap opens
+/// it, so the player can rate the game there.
+/// </summary>
 public class SkipManager
 {
     private static SkipManager _instance;
-    public static SkipManager Instance => _instance ?? (_instance = new SkipManager());
+    public static SkipManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new SkipManager();
+            }
+            return _instance;
+        }
+    }
+
+    private const string TapTapAppId = "YOUR_TAPTAP_APP_ID";
+
     public string url = "";
-    public void Init() { }
-    public void OpenTapTap() { }
+
+    public void Init()
+    {
+        url = "https://www.taptap.com/app/" + TapTapAppId;
+    }
+
+    public void OpenTapTap()
+    {
+        UpdateUtils.OpenURL(url);
+    }
 }

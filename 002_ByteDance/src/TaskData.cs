@@ -1,4 +1,8 @@
-// SKELETON (issue 6): members from the callers; behaviour still to be written.
+/// <summary>
+/// One daily or theme task, kept in the save (storage.taskData / themeTaskData) and filled from the
+/// task config by TaskManager and ThemeManager. times counts progress up to needTimes and is -1 once
+/// the prize was claimed; canReceivePrize is set while a finished task waits for its claim.
+/// </summary>
 public class TaskData
 {
     public string key;

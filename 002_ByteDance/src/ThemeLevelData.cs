@@ -1,4 +1,7 @@
-// SKELETON (issue 6): members from the callers; behaviour still to be written.
+/// <summary>
+/// A theme's progress, kept in the save (storage.themeLevelData): the level to play next, the gate
+/// group reached and whether the theme is still locked. Callers change it in place.
+/// </summary>
 public class ThemeLevelData
 {
     public int GateLevel;

@@ -24,7 +24,7 @@ namespace ElreRel
                 return _instance;
             }
         }
-        string _version;
+        string _version = Application.version;
         public string Version {
             get 
             {
