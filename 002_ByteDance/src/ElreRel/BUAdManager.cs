@@ -53,6 +53,16 @@ namespace ElreRel
         /// </summary>
         private Dictionary<string, FullScreenVideoAd> _fullscreenVideo = new Dictionary<string, FullScreenVideoAd>();
 
+        /// <summary>
+        /// 激励视频结束：先奖励回调，再关闭回调
+        /// </summary>
+        /// <param name="adId">广告ID</param>
+        /// <param name="verify">是否看完</param>
+        public void RewardVideoClosed(string adId, bool verify)
+        {
+            OnRewardVerify?.Invoke(adId, null, verify, 0, null);
+            OnRewardAdClose?.Invoke(adId, null);
+        }
 
     }
 }

@@ -715,6 +715,19 @@ namespace GARRIVAN
             }));
         }
 
+        public static void showFullScreenVideo(string loc, Success success, Fail fail)
+        {
+            IFullScreenVideoAdListener listener = new IFullScreenVideoAdListener(success, fail);
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
+            {
+                AndroidJavaObject adModuleObject =
+                    _AdModuleClass.CallStatic<AndroidJavaObject>("getInstance");
+                adModuleObject.Call("showFullScreenVideo", loc, listener);
+            }));
+        }
+
         public static void showInteraction(string loc, Success success, Fail fail)
         {
             IInteractionAdListener listener = new IInteractionAdListener(success, fail);
