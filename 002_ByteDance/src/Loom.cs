@@ -46,10 +46,14 @@ public class Loom : MonoBehaviour
                     due.Add(timer);
                 }
             }
-            _timers.RemoveAll(due.Contains);
         }
+        // Each leaves the queue as it runs, so one that throws leaves the rest for the next frame.
         foreach (var timer in due)
         {
+            lock (_timers)
+            {
+                _timers.Remove(timer);
+            }
             timer.action();
         }
     }

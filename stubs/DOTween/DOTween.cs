@@ -269,6 +269,7 @@ namespace DG.Tweening
         }
 
         public static T Play<T>(this T t) where T : Tween { if (t != null) t.playing = true; return t; }
+        public static T Pause<T>(this T t) where T : Tween { if (t != null) t.playing = false; return t; }
         public static bool IsActive(this Tween t) => t != null && t.active;
     }
 }

@@ -37,6 +37,7 @@ namespace NativeSdk
                 }
             }) { IsBackground = true, Name = "Android UI thread" };
             ui.Start();
+            Engine.WaitForEachFrame(() => Busy);
         }
 
         /// <summary>True while runnables are queued or running on the UI thread.</summary>

@@ -63,6 +63,22 @@ namespace UnityEngine
 
         public static bool IsMainThread => Thread.CurrentThread == _mainThread;
 
+        static readonly List<Func<bool>> _busy = new List<Func<bool>>();
+
+        /// <summary>
+        /// Outside work the scripts started (the native side, file reads) that answers within a frame
+        /// on a device: each frame first waits (up to a few seconds) until none of these is busy, so
+        /// a run's frames do not outpace it.
+        /// </summary>
+        public static void WaitForEachFrame(Func<bool> busy) { lock (_busy) _busy.Add(busy); }
+
+        static void WaitForOutsideWork()
+        {
+            Func<bool>[] busy;
+            lock (_busy) busy = _busy.ToArray();
+            SpinWait.SpinUntil(() => !busy.Any(b => b()), 5000);
+        }
+
         /// <summary>Runs on the main thread once every frame, after the scripts' Update (tweens, UI).</summary>
         public static void AddFrameHook(Action hook) => _frameHooks.Add(hook);
 
@@ -70,6 +86,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            WaitForOutsideWork();
             Time.BeginFrame();
             SceneManager.ProcessLoads();
             _context.Pump();
@@ -158,8 +175,9 @@ namespace UnityEngine
         public static T AddComponent<T>(GameObject go, Action<T> configure = null) where T : Component
             => (T)AddComponent(go, typeof(T), true, c => configure?.Invoke((T)c));
 
-        /// <summary>For the Player's scene table: a prefab, which is in no scene until instantiated.</summary>
-        public static GameObject Prefab(string name) => new GameObject(name, true);
+        /// <summary>For the Player's scene table: a prefab, which is in no scene until instantiated; like
+        /// any blank stand-in it gets the components the scripts ask it for.</summary>
+        public static GameObject Prefab(string name) => new GameObject(name, true) { _blank = true };
 
         internal static void ResumeFor(GameObject root)
         {

@@ -24,6 +24,7 @@ namespace UnityEngine.Networking
     {
         static readonly List<(Task<string> task, UnityWebRequestAsyncOperation op)> _pending = new List<(Task<string>, UnityWebRequestAsyncOperation)>();
         static int _hooked = -1;
+        static bool _waited;
 
         public string url { get; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
@@ -42,8 +43,10 @@ namespace UnityEngine.Networking
                 _hooked = Engine.Generation;
                 _pending.Clear();
                 Engine.AddFrameHook(Poll);
+                if (!_waited) Engine.WaitForEachFrame(() => { lock (_pending) return _pending.Any(p => !p.task.IsCompleted); });
+                _waited = true;
             }
-            _pending.Add((Task.Run(() => Fetch(url)), op));
+            lock (_pending) _pending.Add((Task.Run(() => Fetch(url)), op));
             return op;
         }
 
@@ -58,9 +61,11 @@ namespace UnityEngine.Networking
 
         static void Poll()
         {
-            foreach (var (task, op) in _pending.Where(p => p.task.IsCompleted).ToList())
+            List<(Task<string> task, UnityWebRequestAsyncOperation op)> done;
+            lock (_pending) done = _pending.Where(p => p.task.IsCompleted).ToList();
+            foreach (var (task, op) in done)
             {
-                _pending.Remove((task, op));
+                lock (_pending) _pending.Remove((task, op));
                 var request = op.webRequest;
                 if (task.IsFaulted) request.error = task.Exception.InnerException?.Message;
                 else request.downloadHandler.text = task.Result;

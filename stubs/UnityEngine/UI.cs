@@ -121,7 +121,11 @@ namespace UnityEngine.EventSystems
         {
             var data = new PointerEventData { position = ScreenPosition(target), pointerPress = target, pointerEnter = target };
             Input.PressMouse(data.position);
-            foreach (var h in Handlers<IPointerDownHandler>(target)) Engine.Guard(() => h.OnPointerDown(data));
+            var downs = Handlers<IPointerDownHandler>(target).ToList();
+            foreach (var h in downs) Engine.Guard(() => h.OnPointerDown(data));
+            // A press is held for a frame before the release, as a tap is, so a script that polls
+            // the pressed state in Update (the fire button) sees it.
+            if (downs.Count > 0) Engine.Frame();
             foreach (var h in Handlers<IPointerUpHandler>(target)) Engine.Guard(() => h.OnPointerUp(data));
             foreach (var h in Handlers<IPointerClickHandler>(target)) Engine.Guard(() => h.OnPointerClick(data));
         }

@@ -22,6 +22,7 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("PLAYER_DATA_DIR", dataDir ?? NewDataDir());
             PlayerPrefs.Reload();
+            Engine.Init();
             ResetGameState();
             Player.Program.Boot();
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainScene" && Engine.AllSceneObjects()
