@@ -218,11 +218,13 @@ namespace SolsaNor
                     if (closestLoop != null)
                     {
                         // The two chains are linked both ways into one ring. The joined loop keeps
-                        // its own Start and End, and loop i is dropped.
+                        // its Start and ends at loop i's End, so it walks both chains, and loop i
+                        // is dropped.
                         _loops[i].EndVertex.NextVert = closestLoop.StartVertex;
                         _loops[i].StartVertex.PrevVert = closestLoop.EndVertex;
                         closestLoop.StartVertex.PrevVert = _loops[i].EndVertex;
                         closestLoop.EndVertex.NextVert = _loops[i].StartVertex;
+                        closestLoop.EndVertex = _loops[i].EndVertex;
                         _loops.RemoveAt(i);
                     }
                 }

@@ -107,10 +107,16 @@ namespace UnityEngine
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         static readonly List<Rigidbody> _moving = new List<Rigidbody>();
+        static int _hooked = -1;
 
         internal static void Track(Rigidbody body)
         {
-            if (_moving.Count == 0) Engine.AddFrameHook(Step);
+            if (_hooked != Engine.Generation)
+            {
+                _hooked = Engine.Generation;
+                _moving.Clear();
+                Engine.AddFrameHook(Step);
+            }
             if (!_moving.Contains(body)) _moving.Add(body);
         }
 

@@ -100,6 +100,25 @@ public class FractureTests
     }
 
     [Fact]
+    public void BrokenCutOutlineIsJoinedIntoOneLoopWithAllItsPoints()
+    {
+        // Two open chains, 0-1-2 and 3-4-5, whose ends lie within a unit of the other's start.
+        Vector2[] corners = { new Vector2(0, 0), new Vector2(4, 0), new Vector2(8, 0), new Vector2(8.5f, 0.5f), new Vector2(4, 4), new Vector2(0.5f, 0.5f) };
+        var positions = new DynamicArray<Double3>();
+        foreach (Vector2 c in corners) positions.Add(new Double3(c.x, c.y, 0));
+        var graph = new FractureEdgeGraph();
+        graph.SetTriangles(positions, new[] { new DynamicArray<int>() }, new[] { new DynamicArray<int>() }, new Double2(0, 0), new Double2(9, 9));
+        foreach (int from in new[] { 0, 1, 3, 4 })
+            graph.AddEdge(from, new Double2(corners[from].x, corners[from].y), from + 1, new Double2(corners[from + 1].x, corners[from + 1].y));
+        var plane = new Plane(Vector3.forward, Vector3.zero);
+
+        graph.BuildLoops(ref plane);
+
+        Assert.Equal(1, graph.Loops.Count);
+        Assert.Equal(6, graph.Loops[0].GetPoints().Count);
+    }
+
+    [Fact]
     public void FractureGeometryReplacesTheBoxWithRigidbodyPieces()
     {
         Engine.Init();
