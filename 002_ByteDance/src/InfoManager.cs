@@ -220,16 +220,14 @@ public class InfoManager
 	}
 
 	public void ChangeGunInfo(int level){
-		// Writes the field directly, bypassing the setter, so averageEarning and AimScaleRate keep
-		// their previous values.
-		this._currentSelectGunLevel = level;
+		// Through the setter, so averageEarning and AimScaleRate follow the gun.
+		this.currentSelectGunLevel = level;
 		this._currentSelectGun = SkinManager.Instance.GetEquipSkinPrefabName(level);
 	}
 
 	public void RestGunInfo(){
-		// Like ChangeGunInfo, this bypasses the setter. The level comes from the gun shown in
-		// storage.
-		this._currentSelectGunLevel = StorageManager.Instance.storage.showGunData.level;
+		// Like ChangeGunInfo, through the setter. The level comes from the gun shown in storage.
+		this.currentSelectGunLevel = StorageManager.Instance.storage.showGunData.level;
 		this._currentSelectGun = SkinManager.Instance.GetEquipSkinPrefabName(_currentSelectGunLevel);
 	}
 }

@@ -16,8 +16,12 @@ public class ShowGunController : MonoBehaviour
     private GameObject _gun;
     private GameObject _otherGun;
 
+    /// <summary>
+    /// Shows the shown gun, which is also the gun the levels and the ranges are played with.
+    /// </summary>
     public void InitGun()
     {
+        InfoManager.Instance.RestGunInfo();
         CleanGun();
         _gun = _loadGun(SkinManager.Instance.GetEquipSkinPrefabName(StorageManager.Instance.storage.showGunData.level));
         if (_otherGun)
