@@ -40,6 +40,8 @@ namespace Game.Tests
 
             Assert.Equal(3, InfoManager.Instance.WorkshopDestoryGoal);
             Assert.Equal(3, InfoManager.Instance.WorksopDestoryCount);
+            // The last box broke into rigidbody pieces.
+            Assert.Contains(Engine.AllSceneObjects(), g => g.name.EndsWith(" Pieces") && g.GetComponentsInChildren<Rigidbody>().Length > 1);
             Assert.Equal(2, storage.gateLevel);
             EventSystem.Click(Player.Program.Find("GetDiamondButton"));
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainScene", 100));
