@@ -28,7 +28,6 @@ namespace UnityEngine
         public bool enabled { get => _enabled; set => _enabled = value; }
         public Material material { get => _material ??= new Material((Shader)null); set => _material = value; }
         public Material[] materials { get => _materials ?? new[] { material }; set => _materials = value; }
-        public Material sharedMaterial { get => material; set => material = value; }
         public Material[] sharedMaterials { get => materials; set => materials = value; }
         public Bounds bounds
         {
@@ -57,7 +56,6 @@ namespace UnityEngine
     {
         public bool isSupported => true;
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public class Material : Object
@@ -70,11 +68,8 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; foreach (var p in source._props) _props[p.Key] = p.Value; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetFloat(string name, float value) => _props[name] = value;
-        public float GetFloat(string name) => _props.TryGetValue(name, out var v) ? (float)v : 0f;
-        public void SetVector(string name, Vector4 value) => _props[name] = value;
         public void SetColor(string name, Color value) => _props[name] = value;
         public Color GetColor(string name) => _props.TryGetValue(name, out var v) ? (Color)v : Color.white;
-        public void SetTexture(string name, Texture value) => _props[name] = value;
         internal override Object CloneAsset() => new Material(this) { name = name };
     }
 
@@ -125,7 +120,6 @@ namespace UnityEngine
     {
         public RuntimeAnimatorController runtimeAnimatorController = new RuntimeAnimatorController();
         public float speed = 1f;
-        readonly HashSet<string> _bools = new HashSet<string>();
 
         public void SetTrigger(string name)
         {
@@ -141,9 +135,6 @@ namespace UnityEngine
                 });
             }
         }
-        public void ResetTrigger(string name) { }
-        public void SetBool(string name, bool value) { if (value) _bools.Add(name); else _bools.Remove(name); }
-        public bool GetBool(string name) => _bools.Contains(name);
         public void Play(string stateName) => SetTrigger(stateName);
     }
 
@@ -202,7 +193,6 @@ namespace UnityEngine
         {
             internal ParticleSystem Owner;
             public bool enabled { get => Owner._emit; set => Owner._emit = value; }
-            public float rateOverTimeMultiplier { get; set; }
         }
         float _duration = 1f;
         bool _loop;
@@ -218,13 +208,8 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
         public bool overrideSorting;
     }
 
@@ -232,7 +217,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public static class RectTransformUtility

@@ -113,7 +113,6 @@ namespace UnityEngine
         Action<AsyncOperation> _completed;
         public bool isDone { get; private set; }
         public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed
         {
             add { if (isDone) value(this); else _completed += value; }

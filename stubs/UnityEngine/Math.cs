@@ -329,7 +329,6 @@ namespace UnityEngine
             normal = inNormal.normalized;
             distance = -Vector3.Dot(normal, inPoint);
         }
-        public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(normal, p) + distance;
     }
 
     public struct Bounds
@@ -341,7 +340,6 @@ namespace UnityEngine
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
         public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
-        public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
         public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         public bool IntersectRay(Ray ray, out float distance)
         {
@@ -408,15 +406,5 @@ namespace UnityEngine
         // Unity: the float overload includes max, the int overload excludes it.
         public static float Range(float min, float max) { lock (_rng) return min + (float)_rng.NextDouble() * (max - min); }
         public static int Range(int min, int max) { lock (_rng) return max <= min ? min : _rng.Next(min, max); }
-        public static float value { get { lock (_rng) return (float)_rng.NextDouble(); } }
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1);
-                return v;
-            }
-        }
     }
 }

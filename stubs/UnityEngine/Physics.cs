@@ -60,12 +60,10 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public float mass = 1f;
-        public bool isKinematic;
         public bool useGravity = true;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (isKinematic) return;
             // A force acts over one physics step; an impulse changes the velocity at once.
             float scale = mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? 1f : Engine.FrameTime;
             velocity += (mode == ForceMode.Acceleration || mode == ForceMode.VelocityChange ? force : force / mass) * scale;
@@ -75,7 +73,6 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
-            if (isKinematic) return;
             float scale = mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? 1f : Engine.FrameTime;
             angularVelocity += (mode == ForceMode.Acceleration || mode == ForceMode.VelocityChange ? torque : torque / mass) * scale;
             Physics.Track(this);
@@ -95,7 +92,6 @@ namespace UnityEngine
 
         internal void Integrate()
         {
-            if (isKinematic) return;
             if (useGravity) velocity += Physics.gravity * Time.deltaTime;
             transform.position += velocity * Time.deltaTime;
             if (angularVelocity.sqrMagnitude > 0)
@@ -182,12 +178,6 @@ namespace UnityEngine
                 return new Rect(p.x + offset.x * s.x - w / 2, p.y + offset.y * s.y - h / 2, w, h);
             }
         }
-    }
-
-    public class Rigidbody2D : Component
-    {
-        public float gravityScale = 1f;
-        public bool isKinematic;
     }
 
     public static class Physics2D

@@ -11,10 +11,7 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool IsValid() => name != null;
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
@@ -77,7 +74,6 @@ namespace UnityEngine
         };
 
         public static void Log(object message) => Sink(LogType.Log, message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Sink(LogType.Warning, message?.ToString() ?? "Null");
         public static void LogError(object message) => Sink(LogType.Error, message?.ToString() ?? "Null");
         public static void LogException(Exception exception) => Sink(LogType.Exception, exception.ToString());
     }

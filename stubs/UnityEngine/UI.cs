@@ -158,7 +158,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         Material _material;
         public virtual Material material { get => _material ??= new Material((Shader)null); set => _material = value; }
         public RectTransform rectTransform => (RectTransform)transform;
@@ -178,8 +177,6 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
         public Type type;
-        public float fillAmount = 1f;
-        public void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = sprite.rect.size; }
     }
 
     public class RawImage : MaskableGraphic
@@ -195,7 +192,6 @@ namespace UnityEngine.UI
 
     public class Mask : UIBehaviour
     {
-        public bool showMaskGraphic = true;
         public RectTransform rectTransform => (RectTransform)transform;
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) => true;
     }
@@ -252,7 +248,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -317,9 +312,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] public Scrollbar verticalScrollbar;
         [SerializeField] public RectTransform content;
-        public bool horizontal = true, vertical = true;
-        public float verticalNormalizedPosition;
-        public float horizontalNormalizedPosition;
     }
 
     public static class LayoutRebuilder
