@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -36,6 +37,30 @@ namespace Game.Tests
 
             Assert.Equal(12345, StorageManager.Instance.storage.gold);
             Assert.Equal(77, StorageManager.Instance.storage.diamond);
+        }
+
+        [Fact]
+        public void EmergencyBackupNewerThanTheArchiveIsKept()
+        {
+            string dataDir = GameHarness.NewDataDir();
+            string native = System.IO.Path.Combine(dataDir, "native-sdk.json");
+            GameHarness.Start(dataDir);
+            var storage = StorageManager.Instance.storage;
+            int saves = NativeSdk.Native.Reports.Count(r => r.StartsWith("archive_saved"));
+            StorageManager.Instance.SyncData();
+            Assert.True(Engine.RunUntil(() => NativeSdk.Native.Reports.Count(r => r.StartsWith("archive_saved")) == saves + 1, 100));
+            string uploaded = System.IO.File.ReadAllText(native);
+            storage.gold = 999;
+            StorageManager.Instance.SyncData();
+            Assert.True(Engine.RunUntil(() => NativeSdk.Native.Reports.Count(r => r.StartsWith("archive_saved")) == saves + 2, 100));
+            // The second upload is lost; the save is kept as the emergency backup instead.
+            System.IO.File.WriteAllText(native, uploaded);
+            PlayerPrefs.SetString("emergency_storage", JsonConvert.SerializeObject(storage));
+
+            GameHarness.Start(dataDir);
+
+            Assert.Equal(999, StorageManager.Instance.storage.gold);
+            Assert.False(PlayerPrefs.HasKey("emergency_storage"));
         }
     }
 }
