@@ -40,8 +40,12 @@ namespace Game.Tests
 
             Assert.Equal(3, InfoManager.Instance.WorkshopDestoryGoal);
             Assert.Equal(3, InfoManager.Instance.WorksopDestoryCount);
-            // The last box broke into rigidbody pieces.
-            Assert.Contains(Engine.AllSceneObjects(), g => g.name.EndsWith(" Pieces") && g.GetComponentsInChildren<Rigidbody>().Length > 1);
+            // The last box breaks into rigidbody pieces (the fracture runs on a pool thread, in real time).
+            Assert.True(Engine.RunUntil(() =>
+            {
+                System.Threading.Thread.Sleep(10);
+                return Engine.AllSceneObjects().Any(g => g.name.EndsWith(" Pieces") && g.GetComponentsInChildren<Rigidbody>().Length > 1);
+            }, 100));
             Assert.Equal(2, storage.gateLevel);
             EventSystem.Click(Player.Program.Find("GetDiamondButton"));
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainScene", 100));
