@@ -23,7 +23,7 @@ namespace UnityEngine
         public AndroidJavaException(string message) : base(message) { }
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic;
         static Dictionary<string, Type> _classes;
@@ -114,8 +114,6 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) => Invoke(JavaType, null, methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => Result<T>(Invoke(JavaType, null, methodName, args));
         public T GetStatic<T>(string fieldName) => Result<T>(Member(JavaType, null, fieldName));
-        public void SetStatic<T>(string fieldName, T value) => SetMember(JavaType, null, fieldName, value);
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

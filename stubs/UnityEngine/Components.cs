@@ -78,12 +78,6 @@ namespace UnityEngine
         public int width, height;
     }
 
-    public class Texture2D : Texture
-    {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-
     public class RenderTexture : Texture
     {
         public Vector2 texelSize => new Vector2(1f / width, 1f / height);
@@ -92,7 +86,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
     }
 

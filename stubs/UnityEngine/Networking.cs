@@ -20,7 +20,7 @@ namespace UnityEngine.Networking
         public UnityWebRequest webRequest { get; internal set; }
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         static readonly List<(Task<string> task, UnityWebRequestAsyncOperation op)> _pending = new List<(Task<string>, UnityWebRequestAsyncOperation)>();
         static int _hooked = -1;
@@ -29,7 +29,6 @@ namespace UnityEngine.Networking
         public string url { get; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public string error { get; private set; }
-        public bool isDone { get; private set; }
 
         UnityWebRequest(string url) { this.url = url; }
 
@@ -69,11 +68,8 @@ namespace UnityEngine.Networking
                 var request = op.webRequest;
                 if (task.IsFaulted) request.error = task.Exception.InnerException?.Message;
                 else request.downloadHandler.text = task.Result;
-                request.isDone = true;
                 op.Complete();
             }
         }
-
-        public void Dispose() { }
     }
 }

@@ -161,8 +161,6 @@ namespace UnityEngine
             return default;
         }
 
-        public static GameObject Find(string name)
-            => Engine.AllSceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         public static GameObject FindGameObjectWithTag(string tag)
             => Engine.AllSceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
     }

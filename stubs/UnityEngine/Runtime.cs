@@ -180,9 +180,6 @@ namespace UnityEngine
             _assets[path] = asset;
             return asset;
         }
-
-        /// <summary>The Player's prefab for a path, as a blank stand-in when the table has none.</summary>
-        public static GameObject Prefab(string path) => Load<GameObject>(path);
     }
 
     public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13, Mouse0 = 323 }
