@@ -61,14 +61,7 @@ namespace Player
                     break;
                 case "drag":
                     string[] ends = arg.Split(' ');
-                    GameObject from = Find(ends[0]), to = Find(ends[1]);
-                    var data = new PointerEventData();
-                    EventSystem.BeginDrag(from, data);
-                    Engine.Frame();
-                    EventSystem.DragTo(data, EventSystem.ScreenPosition(to));
-                    Engine.RunFrames(2);
-                    EventSystem.EndDrag(data);
-                    Engine.RunFrames(2);
+                    Drag(Find(ends[0]), Find(ends[1]));
                     break;
                 case "key":
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
@@ -79,6 +72,18 @@ namespace Player
                     break;
                 default: throw new ArgumentException("unknown command: " + parts[0]);
             }
+        }
+
+        /// <summary>Begin-drag on from, drag over to, end-drag, with frames between as a finger takes.</summary>
+        public static void Drag(GameObject from, GameObject to)
+        {
+            var data = new PointerEventData();
+            EventSystem.BeginDrag(from, data);
+            Engine.Frame();
+            EventSystem.DragTo(data, EventSystem.ScreenPosition(to));
+            Engine.RunFrames(2);
+            EventSystem.EndDrag(data);
+            Engine.RunFrames(2);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -15,17 +14,6 @@ namespace Game.Tests
         static Game2dController Board => Game2dController.Instance;
         static Storage Save => StorageManager.Instance.storage;
         static double Earnings => EarningsManager.Instance.GetAllEarnings();
-
-        static void Drag(GameObject from, GameObject to)
-        {
-            var data = new PointerEventData();
-            EventSystem.BeginDrag(from, data);
-            Engine.Frame();
-            EventSystem.DragTo(data, EventSystem.ScreenPosition(to));
-            Engine.RunFrames(2);
-            EventSystem.EndDrag(data);
-            Engine.RunFrames(2);
-        }
 
         static T Open<T>(UnityEngine.UI.Button button) where T : Component
         {
@@ -48,7 +36,7 @@ namespace Game.Tests
             Assert.Equal(114.49, Board.FastBuyButton.GetComponent<FastBuyButtonController>().Price, 2);
             Assert.Equal(new[] { 1, 1, 1 }, Board.PointList.Take(3).Select(p => p.gunData.level));
 
-            Drag(Board.PointList[1].gameObject, Board.PointList[2].gameObject);
+            Player.Program.Drag(Board.PointList[1].gameObject, Board.PointList[2].gameObject);
 
             Assert.Equal(-1, Save.gunData[1].level);
             Assert.Equal(2, Save.gunData[2].level);
@@ -71,12 +59,12 @@ namespace Game.Tests
         {
             GameHarness.Start();
 
-            Drag(Board.PointList[0].gameObject, Board.SellButton.gameObject);
+            Player.Program.Drag(Board.PointList[0].gameObject, Board.SellButton.gameObject);
             Assert.Equal(1, Save.gunData[0].level);
 
             Board.FastBuyButton.onClick.Invoke();
             double gold = Save.gold;
-            Drag(Board.PointList[1].gameObject, Board.SellButton.gameObject);
+            Player.Program.Drag(Board.PointList[1].gameObject, Board.SellButton.gameObject);
 
             Assert.Equal(-1, Save.gunData[1].level);
             Assert.True(Board.PointList[1].IsEmpty);

@@ -9,38 +9,6 @@ public class FractureTests
     static readonly Vector3 BoxSize = new Vector3(2f, 1f, 1.5f);
     const double Epsilon = 1e-4;
 
-    // A closed box: 24 vertices (4 a face, with the face's normal and uv), 12 outward triangles.
-    static Mesh BoxMesh(Vector3 center, Vector3 size)
-    {
-        var vertices = new Vector3[24];
-        var normals = new Vector3[24];
-        var uv = new Vector2[24];
-        var triangles = new int[36];
-        Vector3[] axes = { Vector3.right, Vector3.up, Vector3.forward };
-        float[] su = { -1, 1, 1, -1 }, sv = { -1, -1, 1, 1 };
-        int face = 0;
-        for (int a = 0; a < 3; a++)
-        {
-            for (int sign = 1; sign >= -1; sign -= 2)
-            {
-                Vector3 n = axes[a] * sign, u = axes[(a + 1) % 3], v = axes[(a + 2) % 3];
-                if (sign < 0) { Vector3 t = u; u = v; v = t; }
-                for (int k = 0; k < 4; k++)
-                {
-                    vertices[face * 4 + k] = center + Vector3.Scale(n + u * su[k] + v * sv[k], size * 0.5f);
-                    normals[face * 4 + k] = n;
-                    uv[face * 4 + k] = new Vector2((su[k] + 1) / 2, (sv[k] + 1) / 2);
-                }
-                int[] quad = { 0, 1, 2, 0, 2, 3 };
-                for (int k = 0; k < 6; k++) triangles[face * 6 + k] = face * 4 + quad[k];
-                face++;
-            }
-        }
-        var mesh = new Mesh { vertices = vertices, normals = normals, uv = uv };
-        mesh.triangles = triangles;
-        return mesh;
-    }
-
     // Checks that every piece lies in the box and is closed (caps included): the signed
     // tetrahedron volumes of all the pieces' triangles add up to the box's volume.
     static void AssertPiecesFillBox(AsyncFractureOperation operation, int expectedPieces)
@@ -79,7 +47,7 @@ public class FractureTests
     public void BoxBreaksIntoClosedPiecesThatFillIt()
     {
         Engine.Init();
-        var details = new FractureDetails { Mesh = BoxMesh(BoxCenter, BoxSize), NumPieces = 3, NumIterations = 2, FractureCenter = BoxCenter, FractureRadius = 0.3f };
+        var details = new FractureDetails { Mesh = Player.SceneTable.BoxMesh(BoxCenter, BoxSize), NumPieces = 3, NumIterations = 2, FractureCenter = BoxCenter, FractureRadius = 0.3f };
 
         AsyncFractureOperation operation = FractureBuilder.Fracture(details);
 
@@ -91,7 +59,7 @@ public class FractureTests
     public void AsynchronousFractureCompletes()
     {
         Engine.Init();
-        var details = new FractureDetails { Mesh = BoxMesh(BoxCenter, BoxSize), NumPieces = 2, NumIterations = 2, FractureCenter = BoxCenter, FractureRadius = 0.3f, Asynchronous = true };
+        var details = new FractureDetails { Mesh = Player.SceneTable.BoxMesh(BoxCenter, BoxSize), NumPieces = 2, NumIterations = 2, FractureCenter = BoxCenter, FractureRadius = 0.3f, Asynchronous = true };
 
         AsyncFractureOperation operation = FractureBuilder.Fracture(details);
 
@@ -125,7 +93,7 @@ public class FractureTests
         var box = new GameObject("Box");
         box.transform.position = new Vector3(3, 0, 0);
         box.transform.localScale = new Vector3(2, 1, 1);
-        box.AddComponent<MeshFilter>().sharedMesh = BoxMesh(Vector3.zero, Vector3.one);
+        box.AddComponent<MeshFilter>().sharedMesh = Player.SceneTable.BoxMesh(Vector3.zero, Vector3.one);
         var renderer = box.AddComponent<MeshRenderer>();
         var collider = box.AddComponent<BoxCollider>();
         var fracture = box.AddComponent<FractureGeometry>();

@@ -212,7 +212,7 @@ namespace Player
         {
             var box = Prefab(name);
             var model = Obj("Model", box);
-            Add<MeshFilter>(model, f => f.sharedMesh = BoxMesh());
+            Add<MeshFilter>(model, f => f.sharedMesh = BoxMesh(Vector3.zero, Vector3.one));
             Add<MeshRenderer>(model);
             Add<BoxCollider>(model);
             Add<FractureGeometry>(model);
@@ -255,8 +255,8 @@ namespace Player
             t.DestoryEffect = Prefab("DestoryEffect");
         }
 
-        /// <summary>A closed 1 m box: four vertices a face with the face's normal and uv.</summary>
-        static Mesh BoxMesh()
+        /// <summary>A closed box: four vertices a face with the face's normal and uv, 12 outward triangles.</summary>
+        public static Mesh BoxMesh(Vector3 center, Vector3 size)
         {
             var vertices = new Vector3[24];
             var normals = new Vector3[24];
@@ -272,7 +272,7 @@ namespace Player
                 if (sign < 0) (u, v) = (v, u);
                 for (int k = 0; k < 4; k++)
                 {
-                    vertices[face * 4 + k] = (n + u * su[k] + v * sv[k]) * 0.5f;
+                    vertices[face * 4 + k] = center + Vector3.Scale(n + u * su[k] + v * sv[k], size * 0.5f);
                     normals[face * 4 + k] = n;
                     uv[face * 4 + k] = new Vector2((su[k] + 1) / 2, (sv[k] + 1) / 2);
                 }
