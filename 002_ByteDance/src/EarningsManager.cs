@@ -313,42 +313,36 @@ public class EarningsManager
         }
     }
 
-    /// <summary>
-    /// Below the physical_strength "max", one point comes back every "recovery" seconds; powerTime
-    /// is the countdown to the next one.
-    /// </summary>
     private void _updatePower()
     {
         Storage storage = StorageManager.Instance.storage;
-        if (storage.power >= (int)GameConst.Instance.GetPhysicalStrength["max"])
-        {
-            return;
-        }
-        storage.powerTime--;
-        if (storage.powerTime <= 0)
-        {
-            storage.power++;
-            storage.powerTime = (int)GameConst.Instance.GetPhysicalStrength["recovery"];
-            PowerAdd?.Invoke();
-        }
-        PowerTimeChange?.Invoke();
+        _regainPower(ref storage.power, ref storage.powerTime, PowerAdd, PowerTimeChange);
     }
 
     private void _updateThemePower()
     {
         Storage storage = StorageManager.Instance.storage;
-        if (storage.themePower >= (int)GameConst.Instance.GetPhysicalStrength["max"])
+        _regainPower(ref storage.themePower, ref storage.themePowerTime, ThemePowerAdd, ThemePowerTimeChange);
+    }
+
+    /// <summary>
+    /// Below the physical_strength "max", one point comes back every "recovery" seconds; time is
+    /// the countdown to the next one.
+    /// </summary>
+    private void _regainPower(ref int power, ref double time, Action added, Action timeChanged)
+    {
+        if (power >= (int)GameConst.Instance.GetPhysicalStrength["max"])
         {
             return;
         }
-        storage.themePowerTime--;
-        if (storage.themePowerTime <= 0)
+        time--;
+        if (time <= 0)
         {
-            storage.themePower++;
-            storage.themePowerTime = (int)GameConst.Instance.GetPhysicalStrength["recovery"];
-            ThemePowerAdd?.Invoke();
+            power++;
+            time = (int)GameConst.Instance.GetPhysicalStrength["recovery"];
+            added?.Invoke();
         }
-        ThemePowerTimeChange?.Invoke();
+        timeChanged?.Invoke();
     }
 
     /// <summary>
