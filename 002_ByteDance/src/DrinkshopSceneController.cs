@@ -25,14 +25,8 @@ public class DrinkshopSceneController : LevelBaseSceneController
         levelEventData.Add("state", InfoManager.Instance.WorkshopLevel + "_" + InfoManager.Instance.currentSelectGunLevel);
         AnalysisManager.Instance.TriggerCustomEvent("checkpoint_level", levelEventData);
 
-        // Reports the stage to the SDK with zeros and 60 as fixed arguments; both callbacks ignore
-        // the result.
-        GARRIVAN.UnityWrapper.reportEndStage(
+        GARRIVAN.UnityWrapper.reportEnterStage(
             InfoManager.Instance.WorkshopLevel,
-            0,
-            0,
-            0,
-            60,
             delegate(int code, string msg, Newtonsoft.Json.Linq.JObject data, string strData) {},
             delegate(int code, string msg) {}
             );

@@ -15,6 +15,7 @@ public class Main : MonoBehaviour
 
     private void Awake()
     {
+        UnityWrapper.recordLoadingTimeStart();
         DontDestroyOnLoad(gameObject);
         if (Loom.Current == null)
         {
@@ -57,7 +58,9 @@ public class Main : MonoBehaviour
         GameConst.Instance.InitPushCtrl();
         gameObject.AddComponent<NotificationUtils>();
 
-        SceneManager.LoadSceneAsync("MainScene").completed += GloablCanvasManager.Instance.LoadCompleted;
+        var load = SceneManager.LoadSceneAsync("MainScene");
+        load.completed += GloablCanvasManager.Instance.LoadCompleted;
+        load.completed += operation => UnityWrapper.recordLoadingTimeEnd(archive == null, 0, 0, (code, msg, data, strData) => { }, (code, msg) => { });
     }
 
     private void OnApplicationPause(bool paused)

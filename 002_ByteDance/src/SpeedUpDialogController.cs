@@ -140,7 +140,7 @@ public class SpeedUpDialogController : MonoBehaviour
     }
 
     /// <summary>
-    /// This is the SDK verify callback for the speed slot. Any other code shows the failure tip.
+    /// This is the SDK verify callback for the speed slot; an unverified one shows the failure tip.
     /// Both paths re-enable clicks.
     /// </summary>
     private void _getFreeReward(string code, RewardVideoAd rewardAD, bool verify, int rewardNum, string rewardName) {
@@ -158,8 +158,6 @@ public class SpeedUpDialogController : MonoBehaviour
             } else {
                 GloablCanvasManager.Instance.ShowTips("视频播放异常，无奖励提供");
             }
-        } else {
-            GloablCanvasManager.Instance.ShowTips("视频播放异常，无奖励提供");
         }
         _canClick = true;
     }

@@ -116,7 +116,7 @@ namespace NativeSdk
     {
         public static void reportEvent(StatEventParam param, string type, AndroidJavaProxy listener)
         {
-            Native.Report("event", $"{type} {param.action} {param.ext}");
+            Native.Report("event", $"{type} {param.action} {param.ext.toString()}");
             Native.Succeed(listener);
         }
     }
