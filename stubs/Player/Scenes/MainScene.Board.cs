@@ -41,6 +41,16 @@ namespace Player
             c.FastBuyButton = Add<Button>(fastBuy);
             Add<FastBuyButtonController>(fastBuy);
 
+            // The scene binds these buttons' onClick to the board's public handlers.
+            c.ExitButton = Add<Button>(Obj("ExitButton", board));
+            c.ExitButton.onClick.AddListener(c.QuitGame);
+            c.UnlockButton = Add<Button>(Obj("UnlockButton", board));
+            c.UnlockButton.onClick.AddListener(c.UnlockItem);
+
+            // The level the main levels unlock at shows on the lock panel, hidden once they are open.
+            c.WorkshopLockGameObject = Obj("WorkshopLockGameObject", board);
+            c.WorkshopLockText = Add<Text>(Obj("WorkshopLockText", c.WorkshopLockGameObject));
+
             // The remaining time of a speed-up shows on a panel that is hidden while none runs.
             c.SpeedUpTimeText = Add<Text>(Obj("SpeedUpTimeText", Obj("SpeedUpTime", board)));
 
@@ -52,7 +62,18 @@ namespace Player
                 a.AirDropDialog = DialogPrefab<AirDropDialogController>("AirDropDialog", d => d.CloseButton);
             });
 
-            c.Tutorial = Prefab("Tutorial", typeof(TutorialController));
+            // The step overlays are prefabs, not children: each step's ChoseStepUI clears the children.
+            c.Tutorial = Engine.Prefab("Tutorial");
+            Add<TutorialController>(c.Tutorial, t =>
+            {
+                t.FistGameTutorial = Engine.Prefab("FistGameTutorial");
+                t.CompoundGunTutorial = Engine.Prefab("CompoundGunTutorial");
+                t.BuyGunTutorial = Engine.Prefab("BuyGunTutorial");
+                t.SecondGameTutorial = Engine.Prefab("SecondGameTutorial");
+                t.RecruitModelTutorial = Engine.Prefab("RecruitModelTutorial");
+                t.OpenAirDropBox = Engine.Prefab("OpenAirDropBox");
+                t.GetAirDropGun = Engine.Prefab("GetAirDropGun");
+            });
 
             c.ShopPrefab = DialogPrefab<ShopController>("Shop", d => d.CloseButton, (d, shop) =>
             {

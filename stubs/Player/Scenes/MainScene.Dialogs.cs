@@ -119,9 +119,16 @@ namespace Player
             c.ChangeGunDialog = DialogPrefab<ChangeGunDialogController>("ChangeGunDialog", d => d.CloseButton);
             c.GetGoldDialog = DialogPrefab<GetGoldDialogController>("GetGoldDialog", d => d.CloseText);
             c.UpdateGunDialog = DialogPrefab<UpdateGunDialogController>("UpdateGunDialog", d => d.CloseButton);
-            c.UnlockDialog = DialogPrefab<UnlockDialogController>("UnlockDialog", d => d.CloseButton);
+            // Closing the unlock dialog opens the second claim and, from gun level 8, the score range's tips.
+            c.UnlockDialog = DialogPrefab<UnlockDialogController>("UnlockDialog", d => d.CloseButton, (d, go) =>
+            {
+                d.UnlockGetAgainDialog = DialogPrefab<UnlockGetAgainController>("UnlockGetAgainDialog", a => a.CloseButton);
+                d.NewTrainTips = DialogPrefab<NewTrainTipsController>("NewTrainTips", t => t.CloseButton);
+            });
             c.TipDialog = DialogPrefab<OfflineDialogController>("TipDialog", null);
-            c.SpeedUpDialog = DialogPrefab<SpeedUpDialogController>("SpeedUpDialog", d => d.CloseButton);
+            // The first speed-up's free button shows only before the first speed-up.
+            c.SpeedUpDialog = DialogPrefab<SpeedUpDialogController>("SpeedUpDialog", d => d.CloseButton,
+                (d, go) => d.FirstFreeGetButton = Add<Button>(Hidden("FirstFreeGetButton", go)));
 
             // The about page, shown over the board on the first start.
             var about = Obj("AboutWebView", board);

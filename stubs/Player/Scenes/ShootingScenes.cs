@@ -323,8 +323,8 @@ namespace Player
                 GunContainer = Obj("GunContainer", gunPanel);
                 GunName = Add<Text>(Obj("GunName", gunPanel));
                 FailTipText = Add<Text>(Hidden(Obj("FailTipText", MainContent)));
-                var passRow = Obj("AllPass", MainContent);
-                if (!passRowShown) passRow.SetActive(false);
+                // Shown, the pass row sits in the pass award's row, which a lost level hides.
+                var passRow = passRowShown ? Obj("AllPass", PassAwardText.transform.parent.gameObject) : Hidden(Obj("AllPass", MainContent));
                 AllPassButton = Add<Button>(Obj("AllPassButton", passRow));
                 AllPassAwardButton = TextButton("AllPassAwardButton", passRow);
                 VideoGetButton = TextButton("VideoGetButton", passRow);
@@ -357,8 +357,10 @@ namespace Player
                 c.NextLevelButton = p.NextLevelButton; c.ReplayButton = p.ReplayButton; c.CloseButton = p.CloseButton; c.BackIndexBtn = p.BackIndexBtn;
                 c.PassAwardText = p.PassAwardText; c.AttackAwardText = p.AttackAwardText; c.GunContainer = p.GunContainer; c.GunName = p.GunName;
                 c.FailTipText = p.FailTipText; c.Finger = p.Finger;
-                c.GetDiamondButton = TextButton("GetDiamondButton", p.MainContent);
-                c.GetMuiltDiamondButton = TextButton("GetMuiltDiamondButton", p.MainContent);
+                // The reward buttons sit in the pass award's row, which a lost level hides.
+                c.GetDiamondButton = TextButton("GetDiamondButton", p.PassAwardText.transform.parent.gameObject);
+                c.GetMuiltDiamondButton = TextButton("GetMuiltDiamondButton", p.PassAwardText.transform.parent.gameObject);
+                c.AddPowerDialog = DialogPrefab<AddPowerDialogController>("AddPowerDialog", null);
             });
             return dialog;
         }
@@ -375,6 +377,7 @@ namespace Player
                 c.NextLevelButton = p.NextLevelButton; c.ReplayButton = p.ReplayButton; c.CloseButton = p.CloseButton; c.BackIndexBtn = p.BackIndexBtn;
                 c.PassAwardText = p.PassAwardText; c.AttackAwardText = p.AttackAwardText; c.GunContainer = p.GunContainer; c.GunName = p.GunName;
                 c.FailTipText = p.FailTipText; c.Finger = p.Finger;
+                c.AddPowerDialog = DialogPrefab<ThemeAddPowerDialogController>("AddPowerDialog", null);
             });
             return dialog;
         }
