@@ -133,6 +133,13 @@ namespace Game.Tests
             Engine.RunSeconds(31);
             Assert.False(EarningsManager.Instance.IsSpeedUp);
             Assert.Equal(Level1Earning, Earnings, 3);
+
+            // Later speed-ups are bought with a video, which shows no failure tip.
+            dialog = Open<SpeedUpDialogController>(Board.SpeedUpButton);
+            Assert.False(dialog.FirstFreeGetButton.gameObject.activeSelf);
+            dialog.FreeGetButton.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => EarningsManager.Instance.IsSpeedUp, 100));
+            Assert.DoesNotContain(Engine.AllSceneObjects().SelectMany(g => g.GetComponents<UnityEngine.UI.Text>()), t => t.text == "视频播放异常，无奖励提供");
         }
 
         [Fact]
@@ -152,6 +159,12 @@ namespace Game.Tests
             dialog.MuiltToggle.isOn = false;
             // Ten hours away pay offline_max_time, 7200 seconds, of the board's earnings.
             Assert.Equal("+" + EarningsManager.Instance.NumberFormat(Level1Earning * 7200), dialog.GoldText.text);
+            // The video claim pays reward_base (2) times as much.
+            double gold = Save.gold;
+            dialog.MuiltToggle.isOn = true;
+            Assert.Equal("2倍领取", dialog.GetButtonText.text);
+            dialog.VideoGetButton.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Save.gold - gold >= Level1Earning * 7200 * 2, 100));
         }
 
         [Fact]

@@ -203,6 +203,9 @@ namespace Game.Tests
             Assert.Null(Object.FindObjectOfType<ExitDialogController>());
             Assert.NotNull(exit);
             Assert.False(Engine.QuitRequested);
+
+            EventSystem.Click(Game2dController.Instance.ExitButton.gameObject);
+            Assert.True(Engine.QuitRequested);
         }
     }
 }

@@ -81,6 +81,46 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LostLevelOffersNoRewardAndAtZeroPowerItsReplayOffersPower()
+        {
+            Load<WorkshopSceneController>("WorkshopScene");
+            Assert.True(Engine.RunUntil(() => Find<WorkshopSettlemengtController>() != null, 2000));
+            Engine.RunFrames(2);
+            var results = Find<WorkshopSettlemengtController>();
+            Assert.False(results.GetDiamondButton.gameObject.activeInHierarchy);
+            Assert.False(results.GetMuiltDiamondButton.gameObject.activeInHierarchy);
+
+            StorageManager.Instance.storage.power = 0;
+            EventSystem.Click(results.ReplayButton.gameObject);
+            Engine.RunFrames(2);
+            EventSystem.Click(Find<AddPowerDialogController>().GetButton.gameObject);
+
+            Assert.True(Engine.RunUntil(() => Find<AddPowerDialogController>() == null, 100));
+            Assert.Equal(GameConst.Instance.PowerAddCout, StorageManager.Instance.storage.power);
+        }
+
+        [Fact]
+        public void GunLevelEightOpensTheScoreRangeWhoseRoundEndsInItsResults()
+        {
+            GameHarness.Start();
+            TutorialStepManager.Instance.tutorialController = null;
+            TutorialStepManager.Instance.tutorialStep = GameType.TutorialStep.tutorialEnd;
+            var board = Game2dController.Instance;
+            StorageManager.Instance.storage.level = 7;
+            board.PointList[0].InitItem(7);
+            board.PointList[1].InitItem(7);
+
+            Player.Program.Drag(board.PointList[0].gameObject, board.PointList[1].gameObject);
+            EventSystem.Click(Player.Program.Find("UnlockDialog(Clone)/CloseButton"));
+            Engine.RunFrames(2);
+
+            Assert.NotNull(Find<UnlockGetAgainController>());
+            EventSystem.Click(Player.Program.Find("NewTrainTips(Clone)/ChangeButton"));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "NewTrainningScene", 100));
+            Assert.True(Engine.RunUntil(() => Find<NewTargetSettlementController>() != null, 2400));
+        }
+
+        [Fact]
         public void RangeHitPaysTheRingScoresGold()
         {
             var range = Load<TrainingSceneController>("TrainningScene");

@@ -24,6 +24,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StartsLoadingTimeAndTheLevelsStartAndResultAreReported()
+        {
+            int before = NativeSdk.Native.Reports.Count;
+            GameHarness.Start();
+            Assert.True(Engine.RunUntil(() => NativeSdk.Native.Reports.Skip(before).Any(r => r.StartsWith("event TIME_COST loading_1st {\"cost\":")), 100));
+            TutorialStepManager.Instance.tutorialController = null;
+            TutorialStepManager.Instance.tutorialStep = GameType.TutorialStep.tutorialEnd;
+
+            SceneManager.LoadScene("WorkshopScene");
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<WorkshopSettlemengtController>() != null, 2000));
+            SceneManager.LoadScene("DrinkshopScene");
+            Engine.RunFrames(2);
+
+            var reports = NativeSdk.Native.Reports.Skip(before).Where(r => r.Contains("_stage ")).ToArray();
+            Assert.Equal(new[] { "enter_stage 1", "end_stage 1 status 0 continue 0 operate 0 cost 60", "enter_stage 1" }, reports);
+        }
+
+        [Fact]
         public void SyncedSaveIsWhatTheNextStartRestores()
         {
             string dataDir = GameHarness.NewDataDir();
