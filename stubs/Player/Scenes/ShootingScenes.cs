@@ -310,21 +310,22 @@ namespace Player
         /// </summary>
         sealed class ResultParts
         {
-            public GameObject MainContent, DiamondDialog, GunContainer, Finger;
+            public GameObject MainContent, PassAward, DiamondDialog, GunContainer, Finger;
             public Button DialogCloseButton, AllPassButton, AllPassAwardButton, VideoGetButton, NextLevelButton, ReplayButton, CloseButton, BackIndexBtn;
             public Text DialogText, PassAwardText, AttackAwardText, GunName, FailTipText;
 
             public ResultParts(GameObject dialog, bool passRowShown)
             {
                 MainContent = Obj("MainContent", dialog);
-                PassAwardText = Add<Text>(Obj("PassAwardText", Obj("PassAward", MainContent)));
+                PassAward = Obj("PassAward", MainContent);
+                PassAwardText = Add<Text>(Obj("PassAwardText", PassAward));
                 AttackAwardText = Add<Text>(Obj("AttackAwardText", Obj("AttackAward", MainContent)));
                 var gunPanel = Hidden(Obj("GunPanel", MainContent));
                 GunContainer = Obj("GunContainer", gunPanel);
                 GunName = Add<Text>(Obj("GunName", gunPanel));
                 FailTipText = Add<Text>(Hidden(Obj("FailTipText", MainContent)));
                 // Shown, the pass row sits in the pass award's row, which a lost level hides.
-                var passRow = passRowShown ? Obj("AllPass", PassAwardText.transform.parent.gameObject) : Hidden(Obj("AllPass", MainContent));
+                var passRow = passRowShown ? Obj("AllPass", PassAward) : Hidden(Obj("AllPass", MainContent));
                 AllPassButton = Add<Button>(Obj("AllPassButton", passRow));
                 AllPassAwardButton = TextButton("AllPassAwardButton", passRow);
                 VideoGetButton = TextButton("VideoGetButton", passRow);
@@ -358,8 +359,8 @@ namespace Player
                 c.PassAwardText = p.PassAwardText; c.AttackAwardText = p.AttackAwardText; c.GunContainer = p.GunContainer; c.GunName = p.GunName;
                 c.FailTipText = p.FailTipText; c.Finger = p.Finger;
                 // The reward buttons sit in the pass award's row, which a lost level hides.
-                c.GetDiamondButton = TextButton("GetDiamondButton", p.PassAwardText.transform.parent.gameObject);
-                c.GetMuiltDiamondButton = TextButton("GetMuiltDiamondButton", p.PassAwardText.transform.parent.gameObject);
+                c.GetDiamondButton = TextButton("GetDiamondButton", p.PassAward);
+                c.GetMuiltDiamondButton = TextButton("GetMuiltDiamondButton", p.PassAward);
                 c.AddPowerDialog = DialogPrefab<AddPowerDialogController>("AddPowerDialog", null);
             });
             return dialog;
