@@ -1,8 +1,8 @@
 // Stand-in for Poly2Tri's P2T entry point. Triangulate fills a Polygon's Triangles with a
 // triangulation of the outer ring minus its holes, using only the input points: each hole is
 // joined to the ring by a bridge to a vertex it can see, then ears are clipped off the one ring
-// that results. Holes lying outside the outer ring are ignored. Throws when the input cannot be
-// triangulated (fewer than three distinct points, no area, or no ear or bridge found).
+// that results. Throws when the input cannot be triangulated (fewer than three distinct points,
+// no area, a hole outside the outer ring, which Poly2Tri does not take, or no ear or bridge found).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +33,8 @@ namespace Poly2Tri
                 List<PolygonPoint> hole = Clean(h.Points);
                 if (hole.Count < 3) continue;
                 double holeArea = SignedArea(hole);
-                if (Math.Abs(holeArea) <= eps || !Inside(ring, hole[0])) continue;
+                if (Math.Abs(holeArea) <= eps) continue;
+                if (!Inside(ring, hole[0])) throw new InvalidOperationException("A hole lies outside the polygon.");
                 if (holeArea > 0) hole.Reverse();
                 holes.Add(hole);
             }
