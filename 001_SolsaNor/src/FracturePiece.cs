@@ -454,6 +454,7 @@ namespace SolsaNor
 
 			// Build a list of 2D polygons
 			var polygons = new DynamicArray<Polygon>();
+			var outerPoints = new List<List<PolygonPoint>>();
 
 			// Create outer polys first
 			for (int i = 0; i < loops.Count; i++)
@@ -465,6 +466,7 @@ namespace SolsaNor
 					{
 						Polygon poly = new Polygon(pts);
 						polygons.Add(poly);
+						outerPoints.Add(pts);
 					}
 				}
 			}
@@ -478,11 +480,24 @@ namespace SolsaNor
 					if (pts.Count > 2)
 					{
 						Polygon poly = new Polygon(pts);
-						// Each hole is added to every outer polygon, whichever one actually
-						// contains it.
+						// Each hole is added only to the outer polygons that contain its first point
+						// (even-odd rule: a ray to +x crosses the outer loop an odd number of times).
 						for (int j = 0; j < polygons.Count; j++)
 						{
-							polygons[j].AddHole(poly);
+							List<PolygonPoint> outer = outerPoints[j];
+							bool inside = false;
+							for (int k = 0, l = outer.Count - 1; k < outer.Count; l = k++)
+							{
+								if ((outer[k].Y > pts[0].Y) != (outer[l].Y > pts[0].Y) &&
+								    pts[0].X < (outer[l].X - outer[k].X) * (pts[0].Y - outer[k].Y) / (outer[l].Y - outer[k].Y) + outer[k].X)
+								{
+									inside = !inside;
+								}
+							}
+							if (inside)
+							{
+								polygons[j].AddHole(poly);
+							}
 						}
 					}
 				}
@@ -608,8 +623,15 @@ namespace SolsaNor
 			}
 			if (Tangents != null)
 			{
-				vert1.Tangent = Vector4.Lerp(Tangents[v0], Tangents[v1], sNormal1).normalized;
-				vert2.Tangent = Vector4.Lerp(Tangents[v0], Tangents[v2], sNormal2).normalized;
+				// Only xyz is a direction: w is the handedness (plus or minus one), kept from v0.
+				vert1.Tangent = Vector4.Lerp(Tangents[v0], Tangents[v1], sNormal1);
+				vert2.Tangent = Vector4.Lerp(Tangents[v0], Tangents[v2], sNormal2);
+				vert1.Tangent.w = 0;
+				vert2.Tangent.w = 0;
+				vert1.Tangent = vert1.Tangent.normalized;
+				vert2.Tangent = vert2.Tangent.normalized;
+				vert1.Tangent.w = Tangents[v0].w;
+				vert2.Tangent.w = Tangents[v0].w;
 			}
 			if (UV != null)
 			{

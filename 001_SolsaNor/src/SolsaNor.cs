@@ -202,7 +202,7 @@ namespace SolsaNor
                     {
                         if (i != j)
                         {
-                            if (_loops[i].StartVertex.PrevVert == null)
+                            if (_loops[j].StartVertex.PrevVert == null)
                             {
                                 double sqrMag = (_loops[i].EndVertex.PlanePos - _loops[j].StartVertex.PlanePos).sqrMagnitude;
                                 // Joins an open loop only to another loop start within a squared
