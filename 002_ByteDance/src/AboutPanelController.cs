@@ -6,7 +6,6 @@ public class AboutPanelController : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        // The panel removes itself as soon as it starts, so it never stays on screen.
-        Destroy(gameObject);
+        CloseBtn.onClick.AddListener(() => { Destroy(gameObject); });
 	}
 }

@@ -2,7 +2,7 @@ using System; using System.Collections; using System.Collections.Generic; using 
 using UnityEngine.EventSystems; using System.IO; using UnityEngine.Events; using UnityEngine.SceneManagement; using UnityEngine.UI; using Newtonsoft.Json;
 /// <summary>
 /// Forwards analytics to static methods on the Android host activity class, looking up the class
-/// again on every call.
+/// again on every call and releasing it after.
 /// </summary>
 public class AnalysisManager
 {
@@ -13,26 +13,26 @@ public class AnalysisManager
     {
         // Java must declare a static SetTeaRegister taking a string and a boolean. Names and
         // argument types are matched only at runtime, so renaming either side fails only then.
-        AndroidJavaClass jc = new AndroidJavaClass("com.garvemex.gun.LWPlayerActivity");
+        using AndroidJavaClass jc = new AndroidJavaClass("com.garvemex.gun.LWPlayerActivity");
         jc.CallStatic("SetTeaRegister", chn, success);
     }
     /// 事件登录
     public void SetTeaLogin(string chn, bool success)
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.garvemex.gun.LWPlayerActivity");
+        using AndroidJavaClass jc = new AndroidJavaClass("com.garvemex.gun.LWPlayerActivity");
         jc.CallStatic("SetTeaLogin", chn, success);
     }
     /// 事件设置用户唯一Id
     public void SetUserUniqueID(string uid)
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.garvemex.gun.LWPlayerActivity");
+        using AndroidJavaClass jc = new AndroidJavaClass("com.garvemex.gun.LWPlayerActivity");
         jc.CallStatic("SetUserUniqueID", uid);
     }
 
     //更新关卡事件
     public void SetUpdateLevel(int level)
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.garvemex.gun.LWPlayerActivity");
+        using AndroidJavaClass jc = new AndroidJavaClass("com.garvemex.gun.LWPlayerActivity");
         // level goes across as a Java int.
         jc.CallStatic("SetUpdateLevel", level);
     }

@@ -118,7 +118,7 @@ public class ChangeSkinDialogController : MonoBehaviour
             SkinAddText.text ="● 挂机收益加成+" + _skinConfig.SkinAdd * 100 + "%";
             SkinDecsText.text = _skinConfig.SkinDecs;
             NameText.text =  _skinConfig.Name;
-            // A locked skin shows a warning but is still equipped by the code below.
+            // A locked skin shows a warning; EquipSkin below refuses a skin not owned.
             if (!_isNotlock)
             {
                 GloablCanvasManager.Instance.ShowTips("皮肤尚未获得，无法切换");

@@ -212,6 +212,7 @@ public class CloneGunController : MonoBehaviour
                     {
                         GloablCanvasManager.Instance.ShowTips("已达到最高等级！");
                         _moveToParentPos();
+                        return;
                     }
                 }
                 Destroy(gameObject);

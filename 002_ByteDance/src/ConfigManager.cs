@@ -112,12 +112,16 @@ public class ConfigManager
         }
 
         // When the stored gate level is missing from its group, the group is re-derived from the
-        // gate level and the lookup repeats. If the gate level is in no group at all, this
-        // recurses without end.
+        // gate level and the lookup repeats. If the gate level is in no group at all, the group
+        // stays as it is and the index stays -1.
         if (tempIndex == -1)
         {
+            int hightGetLevel = StorageManager.Instance.storage.hightGetLevel;
             ResetHightLevel();
-            tempIndex = GetLevelIndex();
+            if (StorageManager.Instance.storage.hightGetLevel != hightGetLevel)
+            {
+                tempIndex = GetLevelIndex();
+            }
         }
         
         return tempIndex;
@@ -161,18 +165,26 @@ public class ConfigManager
     
     /// <summary>
     /// Wraps the coroutine in a task that completes with true once the JSON has been handed to the
-    /// action; it never completes with false.
+    /// action, and fails with the action's exception when the action throws; it never completes
+    /// with false.
     /// </summary>
     private Task<bool> _loadConfigTask(string nameUrl, Action<string, string> action = null)
     {
         TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();  
         Task<bool> task = tcs.Task;  
-        var callBack = new Action<bool>(tcs.SetResult);
+        var callBack = new Action<bool>(result => tcs.TrySetResult(result));
         Loom.Current.StartCoroutine(_loadConfig(nameUrl, (url, json) =>
         {
             if (action != null)
             {
-                action(url, json);
+                try
+                {
+                    action(url, json);
+                }
+                catch (Exception e)
+                {
+                    tcs.SetException(e);
+                }
             }
         }, callBack));
         return task;  
@@ -200,6 +212,7 @@ public class ConfigManager
                 // keeps retrying and its task never completes.
                 if (www.downloadHandler.text.Length <= 0)
                 {
+                    www.Dispose();
                     Loom.QueueOnMainThreadWithDely(() =>
                     {
                         Debug.LogError("重新加载" + nameUrl);
@@ -209,6 +222,7 @@ public class ConfigManager
                 }
                 
                 action(url, www.downloadHandler.text);
+                www.Dispose();
                 // The callback is invoked without a null check, so every caller that passes an
                 // action must also pass a callback.
                 callback(true);

@@ -182,9 +182,9 @@ public class DialDialogController : MonoBehaviour {
         // ended.
         Context.transform.rotation = Quaternion.Euler(0, 0, _lastAngle);
         // Ten turns back plus 60 degrees per slot, so six slots; index 2 gives -(3600 - 120) =
-        // -3480.
+        // -3480. FastBeyond360 makes the whole ten turns instead of the shortest way.
         int rotaAngle = -(360 * _rotaCount - _index * 60);
-        Context.transform.DORotate(new Vector3(0, 0, rotaAngle), 6, RotateMode.Fast).SetEase(Curve).OnComplete(() => {
+        Context.transform.DORotate(new Vector3(0, 0, rotaAngle), 6, RotateMode.FastBeyond360).SetEase(Curve).OnComplete(() => {
             // Stored for the next spin's starting angle.
             _lastAngle = _index * 60;
             _banButton = false;

@@ -5,7 +5,10 @@ public class EffectDestory : MonoBehaviour
 	public float time;
 	void Start () {
 		time = ParticleSystemLength();
-		Invoke("DestroySelf",time);
+		// A looping effect (-1) is not timed out; it stays until its owner removes it.
+		if (time >= 0) {
+			Invoke("DestroySelf",time);
+		}
 	}
 	private void DestroySelf(){
 		Destroy(this.gameObject);

@@ -55,9 +55,14 @@ public class FingerEffect : MonoBehaviour
                 break;
         }
     }
+    void OnDisable()
+    {
+        _sequence.Kill();
+    }
     public void ResetScale()
     {
         _sequence.Kill(false);
+        _sequence = DOTween.Sequence().SetUpdate(IgnoreTimeScale);
         _sequence.Append(transform.DOScale(new Vector3(scaleSize, scaleSize, scaleSize), scaleTime)).AppendInterval(0).Append(transform.DOScale(new Vector3(1f, 1f, 1f), scaleTime).SetLoops(-1, LoopType.Yoyo));
     }
 }

@@ -788,10 +788,14 @@ public class Game2dController : MonoBehaviour
 
         int max = -1;
         int mix = 100;
-        // Scanning the saved slots includes empty ones at -1, so the lowest level can be -1. The
-        // gap tip shows once, when the spread between the highest and lowest levels exceeds 11.
+        // Only guns count: empty slots (-1) and boxes (0) are skipped. The gap tip shows once,
+        // when the spread between the highest and lowest gun levels exceeds 11.
         foreach (var item in StorageManager.Instance.storage.gunData)
         {
+            if (item.level < 1)
+            {
+                continue;
+            }
             if (item.level > max)
             {
                 max = item.level;
@@ -1032,7 +1036,8 @@ public class Game2dController : MonoBehaviour
         int count = 0;
         foreach (var item in _pointList)
         {
-            if (item.gunData.level == -1)
+            // Counts the slots CreatNewItem can fill: empty and unlocked.
+            if (item.gunData.level == -1 && !item.IsLock)
             {
                 count++;
             }
@@ -1570,9 +1575,9 @@ public class Game2dController : MonoBehaviour
     public void UpdateSkinRateText()
     {
         // Both multipliers are stored as factors around 1, so only their excess over 1 is shown.
-        // For example, a SkinRate of 1.2 with a gainGate of 1.1 gives about +30%. Rounding up with
-        // CeilToInt can add one point when float error leaves a tiny remainder.
-        int rate = Mathf.CeilToInt(
+        // For example, a SkinRate of 1.2 with a gainGate of 1.1 gives +30%; rounding to the
+        // nearest point drops the float error.
+        int rate = Mathf.RoundToInt(
             (EarningsManager.Instance.SkinRate - 1 + (PrivilegeManager.Instance.gainGate - 1)) * 100);
         SkinRateText.text = "挂机收益加成: +" + rate + "%";
     }

@@ -220,6 +220,9 @@ public class GameSceneController : MonoBehaviour
         _countingTime -= 15;
         // Resetting to 0 makes the next Update tick happen at once.
         _lastCountingTime = 0;
+        // The time warning and the countdown tips come again before the second end.
+        _isPlayLoopEffect = false;
+        UIController.DestoryCountDownTips();
         int remainSecond = Mathf.CeilToInt(Timeout - _countingTime);
         UIController.UpdateTimeoutLable(remainSecond);
     }

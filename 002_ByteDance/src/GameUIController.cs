@@ -123,7 +123,9 @@ public class GameUIController : MonoBehaviour
 
     public void PlayAimAnimation()
     {
-        // Starts from scale 1 so quick repeated shots restart the pulse instead of stacking.
+        // Starts from scale 1, with the last pulse killed, so quick repeated shots restart the
+        // pulse instead of stacking.
+        Aim.transform.DOKill();
         Aim.transform.localScale = new Vector3(1 ,1, 1);
         _tween = Aim.transform.DOScale(_scaleTraget, 0.1f).OnComplete(delegate(){
             Aim.transform.DOScale(new Vector3(1 ,1, 1), 0.05f);

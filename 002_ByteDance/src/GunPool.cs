@@ -79,9 +79,5 @@ public class GunPool : MonoBehaviour
             Destroy(item);
         }
         mainGunItemPools.Clear();
-
-        // After this the keys are gone, and the getter never adds them again because the instance
-        // still exists.
-        poolsDictionary.Clear();
     }
 }

@@ -90,7 +90,7 @@ public class OfflineDialogController : MonoBehaviour
 
         // Shows the combined bonus over 1.0 as a percentage, e.g. SkinRate 1.2 and gainGate 1.1
         // give 30%.
-        int rate = Mathf.CeilToInt((EarningsManager.Instance.SkinRate - 1 + (PrivilegeManager.Instance.gainGate - 1)) * 100);
+        int rate = Mathf.RoundToInt((EarningsManager.Instance.SkinRate - 1 + (PrivilegeManager.Instance.gainGate - 1)) * 100);
         SkinRateText.text = "(+" + rate + "%挂机收益)";
 
     }
@@ -144,7 +144,12 @@ public class OfflineDialogController : MonoBehaviour
             AnalysisManager.Instance.TriggerCustomEvent("offline_reward", eventPara);
         }
 
-        // Both buttons route here, so the plain claim also goes through the video call.
+        // Only the multiplied claim goes through the video call; the plain claim pays at once.
+        if(!_isMuilt)
+        {
+            _getAward();
+            return;
+        }
         GameConst.Instance.sdkManager.showRewardVideo("offline",()=>
         {
             StorageManager.Instance.storage.offlineVideoSuccesCount += 1;

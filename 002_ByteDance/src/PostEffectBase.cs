@@ -39,4 +39,9 @@ public class PostEffectBase : MonoBehaviour
 
         return null;
     }
+
+    private void OnDestroy()
+    {
+        Destroy(_material);
+    }
 }

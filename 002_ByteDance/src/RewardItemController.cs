@@ -31,12 +31,10 @@ public class RewardItemController : MonoBehaviour
             go = ResourceManager.Instance.LoadResource("ShopGunItem/" + "Mauser");
         }
 
-        // The component is added to the loaded resource, so every later instance from it carries
-        // it too.
-        UIDepth uIDepth = go.AddComponent<UIDepth>();
+        GameObject item = Instantiate(go, DiamondIcon.transform);
+        // The component goes on the copy, so the loaded resource stays as it is.
+        UIDepth uIDepth = item.AddComponent<UIDepth>();
         uIDepth.isUI = true;
         uIDepth.order = 3002;
-
-        GameObject item = Instantiate(go, DiamondIcon.transform);
     }
 }

@@ -62,6 +62,14 @@ public class ShowGunAreaController : MonoBehaviour
         _gunAreaTexture = new RenderTexture(((int)_rt.rect.width), (int)_rt.rect.height, 16);
         image.texture = _gunAreaTexture;
         gunCamera.targetTexture = _gunAreaTexture;
+        _initTween();
+    }
+
+    private void OnDestroy()
+    {
+        _moveTween.Kill();
+        _alphaTween.Kill();
+        Destroy(_gunAreaTexture);
     }
 
     public void PlayAddGoldAni()

@@ -52,7 +52,8 @@ public class StorageManager
 
     /// <summary>
     /// Copies the live counters and task progress into the save, then uploads it. The bool only
-    /// says the upload call returned without throwing; the success callback may run later.
+    /// says the upload call returned without throwing; the success or failure callback may run
+    /// later.
     /// </summary>
     public Task<bool> SyncData()
     {
@@ -82,7 +83,16 @@ public class StorageManager
             {
                 UnityEngine.Debug.Log("SyncData Success");
             }, (code, msg) =>
-            { });
+            {
+                // A failure the server reports later keeps the save as the emergency backup too,
+                // written on the main thread.
+                Loom.QueueOnMainThreadWithDely(() =>
+                {
+                    UnityEngine.Debug.LogError("SyncData Fail " + code + " " + msg);
+                    PlayerPrefs.SetString("emergency_storage", JsonConvert.SerializeObject(entstorage));
+                    PlayerPrefs.Save();
+                }, 0);
+            });
             isSuccess = true;
         }
         catch (Exception e)
@@ -381,7 +391,7 @@ public class StorageManager
     }
 
     /// <summary>
-    /// Adds one active day when today's day of year is later than the last online day, and resets
+    /// Adds one active day when today is a later calendar day than the last online day, and resets
     /// TranCount. A gap of several days still adds only one.
     /// </summary>
     private void _setActiveDay()
@@ -393,9 +403,8 @@ public class StorageManager
         DateTime currentTime = DateTime.Now;
         DateTime lastTime = new DateTime();
         DateTime.TryParse(_storage.lastOnlineTime, out lastTime);
-        var day = currentTime.DayOfYear;
-        var lastday = lastTime.DayOfYear;
-        if (day - lastday >= 1 && !_isAddDay)
+        // Whole calendar days, so Dec 31 to Jan 1 counts as a new day.
+        if ((currentTime.Date - lastTime.Date).Days >= 1 && !_isAddDay)
         {
             _isAddDay = true;
             _storage.ActiveDay++;

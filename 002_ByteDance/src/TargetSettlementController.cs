@@ -101,6 +101,8 @@ public class TargetSettlementController : MonoBehaviour
 
             Loom.QueueOnMainThreadWithDely(() =>
             {
+                // The screen may have closed before the delay ran out.
+                if (this == null) return;
                 DoubleGetButton.gameObject.SetActive(true);
                 // Invoke looks the method up by name, so renaming showfeed silently stops the feed
                 // ad.

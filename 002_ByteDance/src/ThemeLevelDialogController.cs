@@ -304,12 +304,12 @@ public class ThemeLevelDialogController : MonoBehaviour
 
     private void _clickGetAwardButton()
     {
-        // Captured before the guard, so a blocked click still overwrites the cached theme.
-        taskTheme = ThemeManager.Instance.MyTheme;
         if (!_canClick)
         {
             return;
         }
+        // Captured after the guard, so a blocked click leaves the theme of the pending claim.
+        taskTheme = ThemeManager.Instance.MyTheme;
         _canClick = false;
         GameConst.Instance.sdkManager.showRewardVideo("theme_challenge_receive", () =>
         {

@@ -19,14 +19,18 @@ public class ThemeLevelTipsDialogController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        int level = ThemeManager.Instance.themeData[ThemeManager.Instance.MyTheme].UnlockLevel;
-        LevelTipsText.text = "推荐挑战等级LV." + level;
+        // End has no theme data, so it shows no recommended level or gun.
+        if (ThemeManager.Instance.themeData.ContainsKey(ThemeManager.Instance.MyTheme))
+        {
+            int level = ThemeManager.Instance.themeData[ThemeManager.Instance.MyTheme].UnlockLevel;
+            LevelTipsText.text = "推荐挑战等级LV." + level;
 
-        string name = SkinManager.Instance.GetEquipSkinPrefabName(level);
-        GameObject go = ResourceManager.Instance.LoadResource("ShopGunItem/" + name);
-        // Falls back to the Mauser prefab when no prefab exists for the skin name.
-        go = go ? go : ResourceManager.Instance.LoadResource("ShopGunItem/Mauser");
-        Instantiate(go, GunContainer.transform);
+            string name = SkinManager.Instance.GetEquipSkinPrefabName(level);
+            GameObject go = ResourceManager.Instance.LoadResource("ShopGunItem/" + name);
+            // Falls back to the Mauser prefab when no prefab exists for the skin name.
+            go = go ? go : ResourceManager.Instance.LoadResource("ShopGunItem/Mauser");
+            Instantiate(go, GunContainer.transform);
+        }
 
         CloseButton.onClick.AddListener(() =>
         {

@@ -222,7 +222,7 @@ public class ThemeManager
     {
         // Returns the position of the saved GateLevel within the group at HightGetLevel; the last
         // match wins. If the group lacks it, HightGetLevel moves to the group holding it and the
-        // search repeats. GateLevel must appear in some group.
+        // search repeats. A GateLevel that is in no group gives -1.
         List<int> levelList = ConfigManager.Instance.themeGateLevelConfig[_myTheme][StorageManager.Instance.storage.themeLevelData[_myTheme].HightGetLevel];
         int levelIndex = -1;
         for(int i = 0; i < levelList.Count; i++)
@@ -234,8 +234,12 @@ public class ThemeManager
         }
         if(levelIndex == -1)
         {
+            int hightGetLevel = StorageManager.Instance.storage.themeLevelData[_myTheme].HightGetLevel;
             ResetHightLevel();
-            levelIndex = GetLevelIndex();
+            if(StorageManager.Instance.storage.themeLevelData[_myTheme].HightGetLevel != hightGetLevel)
+            {
+                levelIndex = GetLevelIndex();
+            }
         }
         return levelIndex;
     }

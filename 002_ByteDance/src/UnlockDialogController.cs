@@ -70,6 +70,8 @@ public class UnlockDialogController : MonoBehaviour
             {
                 void Func()
                 {
+                    // The dialog may have closed before the delay ran out.
+                    if (this == null) return;
                     GetVideoButton.gameObject.SetActive(true);
                     // The feed ad is shown original_ad_delay_time seconds after the video button
                     // appears.

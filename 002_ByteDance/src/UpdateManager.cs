@@ -159,24 +159,19 @@ public class UpdateManager
     private bool _compareStringSize(string str1, string str2)
     {
         if (str1 == null || str2 == null) return false;
-        string v_s = str1.Replace(".", "");
-        string vc_s = str2.Replace(".", "");
+        // Compared part by part, so 1.10.0 is newer than 1.9.5; a missing part counts as 0.
+        string[] v_s = str1.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] vc_s = str2.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
 
         int maxLength = Mathf.Max(v_s.Length, vc_s.Length);
 
-        while (v_s.Length < maxLength)
+        for (int i = 0; i < maxLength; i++)
         {
-            v_s = v_s + "0";
+            double v_i = i < v_s.Length ? Convert.ToDouble(v_s[i]) : 0;
+            double vc_i = i < vc_s.Length ? Convert.ToDouble(vc_s[i]) : 0;
+            if (v_i != vc_i)
+                return v_i - vc_i > 0;
         }
-        while (vc_s.Length < maxLength)
-        {
-            vc_s = vc_s + "0";
-        }
-
-        double v_i = Convert.ToDouble(v_s);
-        double vc_i = Convert.ToDouble(vc_s);
-        if (v_i - vc_i > 0)
-            return true;
 
         return false;
     }

@@ -166,8 +166,8 @@ public class WeaponController : MonoBehaviour {
 			RaycastHit hit;
 			if (Physics.Raycast(_charactor.Eye.transform.position, shootDirection, out hit, ShotRanage)) {
 				// Targets are found on the parent of the collider that was hit, so target
-				// colliders must be child objects.
-				var target = hit.collider.gameObject.transform.parent.GetComponent<TargetController>();
+				// colliders must be child objects; a collider on a root object is no target.
+				var target = hit.collider.gameObject.transform.parent?.GetComponent<TargetController>();
 				if (target) {
 					target.Hit(hit);
 					_playHitEffect(hit, shootDirection, true);

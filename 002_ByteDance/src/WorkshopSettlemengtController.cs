@@ -326,6 +326,8 @@ public class WorkshopSettlemengtController : MonoBehaviour
                 BackIndexBtn.gameObject.SetActive(false);
             }
             Loom.QueueOnMainThreadWithDely(() => {
+                // The screen may have closed before the delay ran out.
+                if (this == null) return;
                 if (_isPass) {
                     AllPassAwardButton.gameObject.SetActive(true);
                 } else {
@@ -343,6 +345,7 @@ public class WorkshopSettlemengtController : MonoBehaviour
                     BackIndexBtn.gameObject.SetActive(false);
                 }
                 Loom.QueueOnMainThreadWithDely(() => {
+                    if (this == null) return;
                     if (_isPass) {
                         AllPassAwardButton.gameObject.SetActive(true);
                     } else {
@@ -362,6 +365,7 @@ public class WorkshopSettlemengtController : MonoBehaviour
                     BackIndexBtn.gameObject.SetActive(false);
                 }
                 Loom.QueueOnMainThreadWithDely(() => {
+                    if (this == null) return;
                     if (_isPass) {
                         AllPassAwardButton.gameObject.SetActive(true);
                     } else {
@@ -376,6 +380,7 @@ public class WorkshopSettlemengtController : MonoBehaviour
                     BackIndexBtn.gameObject.SetActive(false);
                 }
                 Loom.QueueOnMainThreadWithDely(() => {
+                    if (this == null) return;
                     if (_isPass) {
                         AllPassAwardButton.gameObject.SetActive(true);
                     } else {

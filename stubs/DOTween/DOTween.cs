@@ -11,7 +11,7 @@ namespace DG.Tweening
 {
     public enum Ease { Linear, InSine, InOutQuad, InBack, OutBack, Flash }
     public enum LoopType { Restart, Yoyo }
-    public enum RotateMode { Fast }
+    public enum RotateMode { Fast, FastBeyond360 }
 
     public delegate void TweenCallback();
 
@@ -203,6 +203,9 @@ namespace DG.Tweening
 
         public static Tweener DORotate(this Transform t, Vector3 endEuler, float duration, RotateMode mode = RotateMode.Fast)
         {
+            // FastBeyond360 moves the euler angles themselves, so turns past 360 degrees are made.
+            if (mode == RotateMode.FastBeyond360)
+                return new Tweener(t, () => V(t.eulerAngles), v => t.rotation = Quaternion.Euler(P(v)), _ => V(endEuler), duration);
             Quaternion from = Quaternion.identity, to = Quaternion.Euler(endEuler);
             return new Tweener(t, () => { from = t.rotation; return Vector4.zero; }, v => t.rotation = Quaternion.Lerp(from, to, v.x),
                 _ => new Vector4(1, 0, 0, 0), duration);

@@ -23,7 +23,7 @@ namespace UnityEngine
         public AndroidJavaException(string message) : base(message) { }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic;
         static Dictionary<string, Type> _classes;
@@ -114,6 +114,8 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) => Invoke(JavaType, null, methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => Result<T>(Invoke(JavaType, null, methodName, args));
         public T GetStatic<T>(string fieldName) => Result<T>(Member(JavaType, null, fieldName));
+        /// <summary>Releases the handle; no JNI reference is held here, so nothing else is freed.</summary>
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -20,7 +20,7 @@ namespace UnityEngine.Networking
         public UnityWebRequest webRequest { get; internal set; }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly List<(Task<string> task, UnityWebRequestAsyncOperation op)> _pending = new List<(Task<string>, UnityWebRequestAsyncOperation)>();
         static int _hooked = -1;
@@ -33,6 +33,9 @@ namespace UnityEngine.Networking
         UnityWebRequest(string url) { this.url = url; }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
+
+        /// <summary>Releases the request; as in Unity, its download handler goes with it.</summary>
+        public void Dispose() => downloadHandler.text = null;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

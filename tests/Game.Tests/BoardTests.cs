@@ -55,6 +55,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void QuickBuyOnABoardWhoseOnlyEmptySlotsAreLockedTakesNoGold()
+        {
+            GameHarness.Start();
+            // As from a save with a lockCount of 2: the last two slots are locked and empty.
+            Board.PointList[10].SetLockStaus(true);
+            Board.PointList[11].SetLockStaus(true);
+            for (int i = 1; i < 10; i++) Board.PointList[i].InitItem(1);
+            double gold = Save.gold;
+
+            Board.FastBuyButton.onClick.Invoke();
+
+            Assert.Equal(gold, Save.gold);
+            Assert.Equal(100, Board.FastBuyButton.GetComponent<FastBuyButtonController>().Price, 2);
+            Assert.Equal(-1, Save.gunData[10].level);
+        }
+
+        [Fact]
         public void SellingPaysTheGunsPriceButNeverTakesTheLastGun()
         {
             GameHarness.Start();
@@ -165,6 +182,18 @@ namespace Game.Tests
             Assert.Equal("2倍领取", dialog.GetButtonText.text);
             dialog.VideoGetButton.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => Save.gold - gold >= Level1Earning * 7200 * 2, 100));
+
+            // The plain claim pays the amount at once, with no video.
+            Save.lastOnlineTime = DateTime.Now.AddHours(-10).ToString();
+            Application.SetPaused(false);
+            Engine.RunFrames(2);
+            dialog = UnityEngine.Object.FindObjectOfType<OfflineDialogController>();
+            dialog.MuiltToggle.isOn = false;
+            int videos = NativeSdk.Native.Reports.Count(r => r.StartsWith("ad_reward_video"));
+            gold = Save.gold;
+            dialog.GetButton.onClick.Invoke();
+            Assert.Equal(gold + Level1Earning * 7200, Save.gold, 0);
+            Assert.Equal(videos, NativeSdk.Native.Reports.Count(r => r.StartsWith("ad_reward_video")));
         }
 
         [Fact]

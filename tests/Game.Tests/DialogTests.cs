@@ -60,8 +60,16 @@ namespace Game.Tests
             Transform context = wheel.Context.transform;
 
             EventSystem.Click(wheel.GetButton.gameObject);
-            Assert.True(Engine.RunUntil(() => wheel == null, 400));
+            float turned = 0, angle = context.eulerAngles.z;
+            Assert.True(Engine.RunUntil(() =>
+            {
+                turned += (context.eulerAngles.z - angle + 540) % 360 - 180;
+                angle = context.eulerAngles.z;
+                return wheel == null;
+            }, 400));
 
+            // The wheel makes its ten turns back before it stops on the prize.
+            Assert.InRange(turned, -3600, -3300);
             Assert.Equal(spins - 1, Save.DialCount);
             int index = Mathf.RoundToInt(context.eulerAngles.z / 60) % 6;
             var prize = DialManager.Instance.dialData[index];
@@ -177,6 +185,22 @@ namespace Game.Tests
             Assert.True(picker.gameObject.activeSelf);
             Assert.Equal(power, Save.themePower);
             Assert.Equal("MainScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void ThemePickerOpensOnASavedLevelThatNoGroupHolds()
+        {
+            GameHarness.Start();
+            // As from a save made with a longer level table than this one.
+            Save.gateLevel = 999;
+            Save.themeLevelData[GameType.Theme.FruitTheme].GateLevel = 11;
+
+            Game2dController.Instance.ThemeButton.onClick.Invoke();
+            Engine.RunFrames(2);
+
+            Assert.NotNull(Object.FindObjectOfType<ThemeLevelDialogController>());
+            Assert.Equal(-1, ThemeManager.Instance.GetLevelIndex());
+            Assert.Equal(-1, ConfigManager.Instance.GetLevelIndex());
         }
 
         [Fact]

@@ -53,6 +53,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ShotIntoAWallIsAMissThatStillEndsTheShot()
+        {
+            var level = Load<WorkshopSceneController>("WorkshopScene");
+            Transform eye = level.PlayerCharator.Eye.transform;
+            // A wall, a collider on a root object, stands in the line of fire.
+            var wall = new GameObject("Wall");
+            wall.AddComponent<BoxCollider>();
+            wall.transform.position = eye.position + eye.forward * 2;
+            wall.transform.localScale = new Vector3(4, 4, 0.2f);
+            int shots = 0;
+            level.PlayerCharator.WeaponController.ShotAction += () => shots++;
+
+            level.PlayerCharator.WeaponController.Shoot();
+
+            Assert.Equal(1, shots);
+            Assert.Equal(0, InfoManager.Instance.WorksopDestoryCount);
+        }
+
+        [Fact]
         public void TutorialRoundHoldsTheConveyorUntilAShot()
         {
             var level = Load<WorkshopSceneController>("WorkshopScene", GameType.TutorialStep.fistGame);

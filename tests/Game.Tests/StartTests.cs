@@ -24,6 +24,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ConfigFileItsHandlerRefusesFailsTheConfigLoadInsteadOfHanging()
+        {
+            GameHarness.Start();
+
+            // Loaded again, the level table repeats every level number, which its handler refuses.
+            System.Threading.Tasks.Task again = ConfigManager.Instance.InitGameConfig();
+
+            Assert.True(Engine.RunUntil(() => again.IsCompleted, 100));
+            Assert.True(again.IsFaulted);
+        }
+
+        [Fact]
         public void StartsLoadingTimeAndTheLevelsStartAndResultAreReported()
         {
             int before = NativeSdk.Native.Reports.Count;

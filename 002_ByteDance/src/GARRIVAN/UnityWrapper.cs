@@ -550,15 +550,15 @@ namespace GARRIVAN
         /// </summary>
         public static void recordLoadingTimeStart()
         {
-            // Seconds are counted from 1970-01-01 using local DateTime.Now, not UTC. Start and end
-            // use the same clock, so the difference is still the elapsed time.
-            TimeSpan timeSpan = DateTime.Now - new DateTime(1970, 1, 1);
+            // Seconds are counted from 1970-01-01 UTC, so the start is also the epoch timestamp the
+            // event reports. Start and end use the same clock.
+            TimeSpan timeSpan = DateTime.UtcNow - new DateTime(1970, 1, 1);
             _loadingTimestamp = (long)timeSpan.TotalSeconds;
         }
 
         public static void recordLoadingTimeEnd(bool isFirstLoad, int result, int cost, Success success, Fail fail)
         {
-            TimeSpan timeSpan = DateTime.Now - new DateTime(1970, 1, 1);
+            TimeSpan timeSpan = DateTime.UtcNow - new DateTime(1970, 1, 1);
             long currentTimestamp = (long)timeSpan.TotalSeconds;
 
             JObject jObject = new JObject();
