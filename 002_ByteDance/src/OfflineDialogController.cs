@@ -143,13 +143,13 @@ public class OfflineDialogController : MonoBehaviour
             };
             AnalysisManager.Instance.TriggerCustomEvent("offline_reward", eventPara);
         }
-
-        // Only the multiplied claim goes through the video call; the plain claim pays at once.
-        if(!_isMuilt)
+        else
         {
+            // Only the multiplied claim goes through the video call; the plain claim pays at once.
             _getAward();
             return;
         }
+
         GameConst.Instance.sdkManager.showRewardVideo("offline",()=>
         {
             StorageManager.Instance.storage.offlineVideoSuccesCount += 1;
