@@ -103,19 +103,19 @@ namespace SolsaNor
 			DoubleMatrix inverseMatrix = planeMatrix.inverse;
 
 			// The dynamic array of added vertices is filled with FractureVertices in groups of 2, e.g. in one loop, Vertex 0 and Vertex 1 are cut points, and Vertex 2 & 3 are in another.
-			// Triangles contains lists of triangles which were all created from the same original triangle, each list being for one sub-mesh index
+			// affectedTriIndices contains lists of triangles which were all created from the same original triangle, each list being for one sub-mesh index
 			
 			DynamicArray<int> addedTris = new DynamicArray<int>();
 			// Per sub-mesh, the start offsets in tris of every triangle that touches the cut,
 			// including the ones appended from addedTris. The edge graph reads these.
-			DynamicArray<int>[] triangles = new DynamicArray<int>[Triangles.Length];
+			DynamicArray<int>[] affectedTriIndices = new DynamicArray<int>[Triangles.Length];
 
 			for (int sMesh = 0; sMesh < Triangles.Length; sMesh++)
 			{
 				DynamicArray<int> tris = Triangles[sMesh];
 				addedTris.Clear();
 
-				triangles[sMesh] = new DynamicArray<int>();
+				affectedTriIndices[sMesh] = new DynamicArray<int>();
 
 				int count = tris.Count;
 				for (int t = 0; t < count; t += 3)
@@ -161,7 +161,7 @@ namespace SolsaNor
 						}
 
 						// Add to the sub mesh list of triangles during cutting later
-						triangles[sMesh].Add(t);
+						affectedTriIndices[sMesh].Add(t);
 
 						// Calculate the intersections and the point along both triangle edges they exist, storing in new vertex structures
 						FractureVertex newV0 = new FractureVertex();
@@ -255,7 +255,7 @@ namespace SolsaNor
 						tris.Add(addedTris[i + 1]);
 						tris.Add(addedTris[i + 2]);
 					}
-					triangles[sMesh].Add(count);
+					affectedTriIndices[sMesh].Add(count);
 					count += 3;
 				}
 				// Remove any remaining tris (that were pushed to the end but not used)
@@ -267,7 +267,7 @@ namespace SolsaNor
 		
 			_stats.StopMeasuringClipTime();
 			_stats.StartMeasuringBuildEdgesTime();
-			graph.SetTriangles(Positions, Triangles, triangles, bottomLeft, topRight);
+			graph.SetTriangles(Positions, Triangles, affectedTriIndices, bottomLeft, topRight);
 			
 			// Add edges for the new points created from cutting, ensuring they go around the normal of the plane correctly
 			for (int i=0; i < normals.Count; i++)

@@ -61,7 +61,7 @@ namespace SolsaNor
         public void CalculateIfHole(ref Plane plane)
         {
             FractureEdgeVertex currentVertex = StartVertex;
-            double degrees = 0.0;
+            double totalAngle = 0.0;
             do
             {
                 if (currentVertex.NextVert != null)
@@ -80,7 +80,7 @@ namespace SolsaNor
                             int sign = Math.Sign(Vector3.Dot(cross, plane.normal));
                             // Adds up signed turning angles at each vertex, with the sign taken
                             // against the plane normal. A negative total marks the loop as a hole.
-                            degrees += (sign > 0) ? Math.Asin(cross.magnitude) : -Math.Asin(cross.magnitude);
+                            totalAngle += (sign > 0) ? Math.Asin(cross.magnitude) : -Math.Asin(cross.magnitude);
                         }
                     }
                 }
@@ -89,7 +89,7 @@ namespace SolsaNor
 
             Closed = (currentVertex != null);
             Closed = true;
-            Hole = (degrees < 0.0);
+            Hole = (totalAngle < 0.0);
 
             if(!Closed)
             {
@@ -427,11 +427,11 @@ namespace SolsaNor
             for (int i = 0; i < piece.Positions.Count; i++)
             {
                 // Each position passes through Vector3, so the scaling is done at float precision.
-                Vector3 tempVec = (Vector3)piece.Positions[i];
-                tempVec.x *= scale.x;
-                tempVec.y *= scale.y;
-                tempVec.z *= scale.z;
-                piece.Positions[i] = (Double3)tempVec;
+                Vector3 position = (Vector3)piece.Positions[i];
+                position.x *= scale.x;
+                position.y *= scale.y;
+                position.z *= scale.z;
+                piece.Positions[i] = position;
             }
 
             Vector3[] normals = mesh.normals;
