@@ -141,10 +141,10 @@ public class GameConst
                 // edits to it are lost.
                 return (JObject)ConfigManager.Instance.BaseConfig["physical_strength"]["value"];
             }
-            JObject szs = new JObject();
-            szs.Add("recovery", 300);
-            szs.Add("max", 5);
-            return szs;
+            JObject strength = new JObject();
+            strength.Add("recovery", 300);
+            strength.Add("max", 5);
+            return strength;
         }
     }
     //每次游戏时间
@@ -296,12 +296,12 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.BaseConfig["coin_shortage"]["value"];
             }
-            JObject szs = new JObject();
-            szs.Add("param_a", 2f);
-            szs.Add("param_b", 2f);
-            szs.Add("param_c", 0.09f);
-            szs.Add("param_d", 0.38f);
-            return szs;
+            JObject shortage = new JObject();
+            shortage.Add("param_a", 2f);
+            shortage.Add("param_b", 2f);
+            shortage.Add("param_c", 0.09f);
+            shortage.Add("param_d", 0.38f);
+            return shortage;
         }
     }
     //额外奖励的需求时间
@@ -313,11 +313,11 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.BaseConfig["time_ctrl"]["value"];
             }
-            JObject szs = new JObject();
-            szs.Add("buy", 30);
-            szs.Add("level", 90);
-            szs.Add("train", 80);
-            return szs;
+            JObject timeCtrl = new JObject();
+            timeCtrl.Add("buy", 30);
+            timeCtrl.Add("level", 90);
+            timeCtrl.Add("train", 80);
+            return timeCtrl;
         }
     }
     //获取远程配置文件路径
@@ -594,17 +594,17 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.GunConfig["new_airdrop_ctrl"]["value"];
             }
-            JObject szs = new JObject();
+            JObject groups = new JObject();
             // Each entry is a comma list of "N:weight" pairs, as the comment above states.
             // Group_1's weights sum to 10+3+2+1 = 16, so if they are read as relative weights,
             // N=11 holds 10 of 16. In group_2, 9 has a weight of 0.
-            szs.Add("group_1", "11:10,10:3,9:2,8:1");
-            szs.Add("group_2", "11:10,10:3,9:0,8:2");
-            szs.Add("group_3", "11:6,10:5,9:2,8:1");
-            szs.Add("group_4", "11:4,10:6,9:2,8:1");
-            szs.Add("group_5", "11:4,10:4,9:3,8:1");
-            szs.Add("group_6", "11:2,10:5,9:3,8:1");
-            return szs;
+            groups.Add("group_1", "11:10,10:3,9:2,8:1");
+            groups.Add("group_2", "11:10,10:3,9:0,8:2");
+            groups.Add("group_3", "11:6,10:5,9:2,8:1");
+            groups.Add("group_4", "11:4,10:6,9:2,8:1");
+            groups.Add("group_5", "11:4,10:4,9:3,8:1");
+            groups.Add("group_6", "11:2,10:5,9:3,8:1");
+            return groups;
         }
     }
     //组空投掉落数N:掉落权重
@@ -616,12 +616,12 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.GunConfig["new_min_airdrop_ctrl"]["value"];
             }
-            JObject szs = new JObject();
+            JObject groups = new JObject();
             // Same "N:weight" format. Group_1's weights sum to 5+2+1 = 8.
-            szs.Add("group_1", "7:5,6:2,5:1");
-            szs.Add("group_2", "7:6,6:2,5:1");
-            szs.Add("group_3", "7:6,6:3,5:1");
-            return szs;
+            groups.Add("group_1", "7:5,6:2,5:1");
+            groups.Add("group_2", "7:6,6:2,5:1");
+            groups.Add("group_3", "7:6,6:3,5:1");
+            return groups;
         }
     }
     public JObject GetThemeUnlockLevel
@@ -632,12 +632,12 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.GunConfig["challenge_unlock"]["value"];
             }
-            JObject szs = new JObject();
+            JObject unlockLevels = new JObject();
             // The fallback levels are strings, not numbers, so readers must accept string values.
             // A remote value may carry either type.
-            szs.Add("daily_fruits", "30");
-            szs.Add("daily_drink", "50");
-            return szs;
+            unlockLevels.Add("daily_fruits", "30");
+            unlockLevels.Add("daily_drink", "50");
+            return unlockLevels;
         }
     }
 
@@ -671,11 +671,11 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.GunConfig["new_guntype_mark"]["value"];
             }
-            JObject szs = new JObject();
+            JObject scores = new JObject();
             // These fallback scores are strings as well.
-            szs.Add("single_shot", "100");
-            szs.Add("continuous_shot", "50");
-            return szs;
+            scores.Add("single_shot", "100");
+            scores.Add("continuous_shot", "50");
+            return scores;
         }
     }
     public int TarinScoreCount
@@ -730,13 +730,13 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.GunConfig["coin_online_revenue"]["value"];
             }
-            JObject szs = new JObject();
+            JObject earn = new JObject();
             // Fallback values are floats, so readers of a remote object must accept non-integer
             // numbers here.
-            szs.Add("total", 4.35f);
-            szs.Add("produce", 25f);
-            szs.Add("time", 5.75f);
-            return szs;
+            earn.Add("total", 4.35f);
+            earn.Add("produce", 25f);
+            earn.Add("time", 5.75f);
+            return earn;
         }
     }
     public int FastBuyUpdateTimeCtr
@@ -760,12 +760,12 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.BaseConfig["purchase_upgrade"]["value"];
             }
-            JObject szs = new JObject();
+            JObject groups = new JObject();
             // Fallback entries are "a:b" strings, in the same colon form as the air-drop groups.
-            szs.Add("group_1", "6:3");
-            szs.Add("group_2", "5:2");
-            szs.Add("group_3", "4:1");
-            return szs;
+            groups.Add("group_1", "6:3");
+            groups.Add("group_2", "5:2");
+            groups.Add("group_3", "4:1");
+            return groups;
         }
     }
     public int OffestLevel
@@ -821,13 +821,13 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.GunConfig["full_screen_customs"]["value"];
             }
-            JObject szs = new JObject();
+            JObject adCtrl = new JObject();
             // The workshop and theme ad fallbacks carry "premise". The train ones have only
             // "interval" and "max", so readers of the train objects must not expect "premise".
-            szs.Add("premise", 5);
-            szs.Add("interval", 2);
-            szs.Add("max", 5);
-            return szs;
+            adCtrl.Add("premise", 5);
+            adCtrl.Add("interval", 2);
+            adCtrl.Add("max", 5);
+            return adCtrl;
         }
     }
     public JObject TrainFullAd
@@ -838,10 +838,10 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.GunConfig["full_screen_train"]["value"];
             }
-            JObject szs = new JObject();
-            szs.Add("interval", 1);
-            szs.Add("max", 5);
-            return szs;
+            JObject adCtrl = new JObject();
+            adCtrl.Add("interval", 1);
+            adCtrl.Add("max", 5);
+            return adCtrl;
         }
     }
     public int SignFullAd
@@ -863,11 +863,11 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.GunConfig["auto_popup_customs"]["value"];
             }
-            JObject szs = new JObject();
-            szs.Add("premise", 5);
-            szs.Add("interval", 3);
-            szs.Add("max", 5);
-            return szs;
+            JObject adCtrl = new JObject();
+            adCtrl.Add("premise", 5);
+            adCtrl.Add("interval", 3);
+            adCtrl.Add("max", 5);
+            return adCtrl;
         }
     }
     public JObject AutoThemeFullAd
@@ -878,11 +878,11 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.GunConfig["auto_popup_theme"]["value"];
             }
-            JObject szs = new JObject();
-            szs.Add("premise", 5);
-            szs.Add("interval", 3);
-            szs.Add("max", 5);
-            return szs;
+            JObject adCtrl = new JObject();
+            adCtrl.Add("premise", 5);
+            adCtrl.Add("interval", 3);
+            adCtrl.Add("max", 5);
+            return adCtrl;
         }
     }
     public JObject AutoTrainFullAd
@@ -893,10 +893,10 @@ public class GameConst
             {
                 return (JObject)ConfigManager.Instance.GunConfig["auto_popup_train"]["value"];
             }
-            JObject szs = new JObject();
-            szs.Add("interval", 2);
-            szs.Add("max", 5);
-            return szs;
+            JObject adCtrl = new JObject();
+            adCtrl.Add("interval", 2);
+            adCtrl.Add("max", 5);
+            return adCtrl;
         }
     }
     public JObject DialData
@@ -917,10 +917,10 @@ public class GameConst
         // A fresh dictionary replaces any earlier one, so a second call drops entries that were
         // removed remotely instead of keeping them.
         _pushCtrl = new Dictionary<string, PushData>();
-        Dictionary<string, object> ddic = JsonConvert.DeserializeObject<Dictionary<string, object>>(psuh_ctrl);
-        foreach (var item in ddic.Keys)
+        Dictionary<string, object> entries = JsonConvert.DeserializeObject<Dictionary<string, object>>(psuh_ctrl);
+        foreach (var item in entries.Keys)
         {
-            JObject jobj = (JObject)ddic[item];
+            JObject jobj = (JObject)entries[item];
             // As a local struct, all three fields must be assigned before it is added. A missing
             // "title" or "font" yields null. A missing or non-numeric "time" throws.
             PushData pd;
