@@ -83,48 +83,47 @@ public class ConfigManager
         // The wait runs on a pool thread so the caller is not blocked, while the loads themselves
         // run as coroutines on the main thread through Loom; blocking the main thread here would
         // stop those coroutines from finishing.
-        Task temp = Task.Factory.StartNew(() =>
+        return Task.Factory.StartNew(() =>
         {
             Task.WaitAll(new Task[] { shopInfoTask,levelDataTask, monsterLevelTask, gunLevelTask, gunSkinTask, themeLevelDataTask, gunConfigTask});
         }); 
-        return temp;
     }
     
     public bool IsDiamdiond(int level)
     {
         // Looks up the group for the stored highest level and treats its last listed level as the
         // diamond level; the group's order follows the order levels appeared in the JSON.
-        var tempArray = _gateLevelConfig[StorageManager.Instance.storage.hightGetLevel];
-        return tempArray[tempArray.Count - 1] == level;
+        var gateLevels = _gateLevelConfig[StorageManager.Instance.storage.hightGetLevel];
+        return gateLevels[gateLevels.Count - 1] == level;
     }
 
     public int GetLevelIndex()
     {
-        var tempArray = _gateLevelConfig[StorageManager.Instance.storage.hightGetLevel];
-        var tempIndex = -1;
-        for (int i = 0; i < tempArray.Count; i++)
+        var gateLevels = _gateLevelConfig[StorageManager.Instance.storage.hightGetLevel];
+        var levelIndex = -1;
+        for (int i = 0; i < gateLevels.Count; i++)
         {
-            if (tempArray[i] == StorageManager.Instance.storage.gateLevel)
+            if (gateLevels[i] == StorageManager.Instance.storage.gateLevel)
             {
                 // No break, so the last matching position wins if a level is listed twice.
-                tempIndex = i;
+                levelIndex = i;
             }
         }
 
         // When the stored gate level is missing from its group, the group is re-derived from the
         // gate level and the lookup repeats. If the gate level is in no group at all, the group
         // stays as it is and the index stays -1.
-        if (tempIndex == -1)
+        if (levelIndex == -1)
         {
             int hightGetLevel = StorageManager.Instance.storage.hightGetLevel;
             ResetHightLevel();
             if (StorageManager.Instance.storage.hightGetLevel != hightGetLevel)
             {
-                tempIndex = GetLevelIndex();
+                levelIndex = GetLevelIndex();
             }
         }
         
-        return tempIndex;
+        return levelIndex;
     }
 
     public void ResetHightLevel()
@@ -236,21 +235,19 @@ public class ConfigManager
     {
         if (json.Length > 0)
         {
-            Dictionary<string, object> GameLevelCost =  JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
-            foreach (string key1 in GameLevelCost.Keys)
+            Dictionary<string, object> levelData =  JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
+            foreach (string key in levelData.Keys)
             {
-                var perData = (JObject) GameLevelCost[key1];
+                var perData = (JObject) levelData[key];
                 var theme = (GameType.Theme) (int)perData["Topic"];
                 if (!_themeGameLevelConfig.ContainsKey(theme))
                 {
-                    var temp = new Dictionary<int, GameLevel>();
-                    _themeGameLevelConfig.Add(theme, temp);
+                    _themeGameLevelConfig.Add(theme, new Dictionary<int, GameLevel>());
                 }
 
                 if (!_themeGateLevelConfig.ContainsKey(theme))
                 {
-                    var temp = new Dictionary<int, List<int>>();
-                    _themeGateLevelConfig.Add(theme, temp);
+                    _themeGateLevelConfig.Add(theme, new Dictionary<int, List<int>>());
                 }
                 var gameLevel = new GameLevel();
                 gameLevel.Level = (int)perData["Level"];
@@ -266,8 +263,8 @@ public class ConfigManager
                 var objectConfigArray = ((string)perData["MonsterLevel"]).Split(',');
                 foreach (var objectConfig in objectConfigArray)
                 {
-                    var temp = objectConfig.Split(':');
-                    gameLevel.ObjectConfig.Add(int.Parse(temp[0]), int.Parse(temp[1]));
+                    var pair = objectConfig.Split(':');
+                    gameLevel.ObjectConfig.Add(int.Parse(pair[0]), int.Parse(pair[1]));
                 }
                 // Levels are grouped by HighestLevel in file order; a level whose HighestLevel is
                 // 2 is appended to group 2 after any earlier ones.
@@ -278,15 +275,15 @@ public class ConfigManager
                 }
                 else
                 {
-                    var temp = new List<int>();
-                    temp.Add(gameLevel.Level);
-                    _themeGateLevelConfig[theme].Add(hightGetLevel, temp);
+                    var levels = new List<int>();
+                    levels.Add(gameLevel.Level);
+                    _themeGateLevelConfig[theme].Add(hightGetLevel, levels);
                 }
                 // A level number repeated within one theme throws on Add; across themes it is
                 // allowed.
                 _themeGameLevelConfig[theme].Add(gameLevel.Level, gameLevel);
             }
-            GameLevelCost.Clear();
+            levelData.Clear();
         }
         else
         {
@@ -298,10 +295,10 @@ public class ConfigManager
     {
         if (json.Length > 0)
         {
-            Dictionary<string, object> GameLevelCost =  JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
-            foreach (string key1 in GameLevelCost.Keys)
+            Dictionary<string, object> levelData =  JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
+            foreach (string key in levelData.Keys)
             {
-                var perData = (JObject) GameLevelCost[key1];
+                var perData = (JObject) levelData[key];
                 var gameLevel = new GameLevel();                
                 gameLevel.Level = (int)perData["Level"];
                 gameLevel.AwardDiamonds = (int)perData["AwardDiamonds"];
@@ -313,8 +310,8 @@ public class ConfigManager
                 var objectConfigArray = ((string)perData["MonsterLevel"]).Split(',');
                 foreach (var objectConfig in objectConfigArray)
                 {
-                    var temp = objectConfig.Split(':');
-                    gameLevel.ObjectConfig.Add(int.Parse(temp[0]), int.Parse(temp[1]));
+                    var pair = objectConfig.Split(':');
+                    gameLevel.ObjectConfig.Add(int.Parse(pair[0]), int.Parse(pair[1]));
                 }
                 var hightGetLevel = (int)perData["HighestLevel"];
                 if (_gateLevelConfig.ContainsKey(hightGetLevel))
@@ -323,15 +320,15 @@ public class ConfigManager
                 }
                 else
                 {
-                    var temp = new List<int>();
-                    temp.Add(gameLevel.Level);
-                    _gateLevelConfig.Add(hightGetLevel, temp);
+                    var levels = new List<int>();
+                    levels.Add(gameLevel.Level);
+                    _gateLevelConfig.Add(hightGetLevel, levels);
                 }
                 // Level numbers must be unique across the file or Add throws; entries loaded
                 // before the duplicate stay registered.
                 _gameLevelConfig.Add(gameLevel.Level, gameLevel);
             }
-            GameLevelCost.Clear();
+            levelData.Clear();
         }
         else
         {
@@ -343,10 +340,10 @@ public class ConfigManager
     {
         if (json.Length > 0)
         {
-            var gameLevelObjectCost = JsonConvert.DeserializeObject<Dictionary<string, JObject>>(json);
-            foreach (var key in gameLevelObjectCost.Keys)
+            var gameLevelObjectData = JsonConvert.DeserializeObject<Dictionary<string, JObject>>(json);
+            foreach (var key in gameLevelObjectData.Keys)
             {
-                var perData = gameLevelObjectCost[key];
+                var perData = gameLevelObjectData[key];
                 var gameLevelObject = new GameLevelObject();
                 gameLevelObject.PrefabName = (string)perData["Name"];
                 gameLevelObject.ObjectHP = float.Parse(perData["MonsterHP"].ToString());
@@ -381,17 +378,16 @@ public class ConfigManager
     {
         if (json.Length > 0)
         {
-            var baseConfigData = JsonConvert.DeserializeObject<Dictionary<string, JObject>>(json);
-            foreach (var key in baseConfigData.Keys)
+            var skinConfigData = JsonConvert.DeserializeObject<Dictionary<string, JObject>>(json);
+            foreach (var key in skinConfigData.Keys)
             {
-                var perData = baseConfigData[key];
+                var perData = skinConfigData[key];
                 // Skins are grouped by their gun's Level and keyed by Id inside each group; a
                 // repeated Id for the same gun throws.
                 int gunID = (int) perData["Level"];
                 if (!_skinConfig.ContainsKey(gunID))
                 {
-                    var temp = new Dictionary<int, SkinConfig>();
-                    _skinConfig.Add(gunID, temp);
+                    _skinConfig.Add(gunID, new Dictionary<int, SkinConfig>());
                 }
                 var skinConfig = new SkinConfig();
                 skinConfig.ID = (int)perData["Id"];
@@ -413,11 +409,11 @@ public class ConfigManager
 
     private void _gunConfigLoadComplete(string url, string json)
     {
-        var tempDic = JsonConvert.DeserializeObject<Dictionary<string, List<object>>>(json);
+        var gunConfigData = JsonConvert.DeserializeObject<Dictionary<string, List<object>>>(json);
         _gunConfig = new JObject();
         // Same keyed layout as the base config, read from the "config" array; unlike the other
         // loaders there is no empty-text check here.
-        foreach (var jsonObject in tempDic["config"])
+        foreach (var jsonObject in gunConfigData["config"])
         {
             var jObject = (JObject) jsonObject;
             _gunConfig[jObject["key"].ToString()] = jObject;
@@ -429,9 +425,9 @@ public class ConfigManager
         if (json.Length > 0)
         {
             Dictionary<string, JObject> gunInfomationConfig =  JsonConvert.DeserializeObject<Dictionary<string, JObject>>(json);
-            foreach (string key1 in gunInfomationConfig.Keys)
+            foreach (string key in gunInfomationConfig.Keys)
             {
-                var perData = (JObject)gunInfomationConfig[key1];
+                var perData = gunInfomationConfig[key];
                 var gunInfomation = new GunInfomation();                
                 gunInfomation.ID = (int)perData["ID"];
                 gunInfomation.PrefabeName = (string)perData["Name"];
@@ -458,12 +454,12 @@ public class ConfigManager
         if (json.Length > 0)
         {
             Dictionary<string, List<object>> shopConfig =  JsonConvert.DeserializeObject<Dictionary<string, List<object>>>(json);
-            foreach (var key1 in shopConfig.Keys)
+            foreach (var key in shopConfig.Keys)
             {
-                var shopArray = shopConfig[key1];
+                var shopArray = shopConfig[key];
                 // Only these three keys are read; any other key in the shop file is ignored, and a
                 // missing key leaves that array unset.
-                if (key1 == "diamond_cost")
+                if (key == "diamond_cost")
                 {
                     // This writes into the stored field directly; if ShopInfo is a struct that
                     // works on the field, whereas going through the shopInfo getter would write to
@@ -474,7 +470,7 @@ public class ConfigManager
                         _shopInfo.diamondCost[i] = int.Parse(shopArray[i].ToString());
                     }
                 }
-                if (key1 == "diamond_reward")
+                if (key == "diamond_reward")
                 {
                     _shopInfo.diamondReward = new int[shopArray.Count];
                     for (int i = 0; i < shopArray.Count; i++)
@@ -482,7 +478,7 @@ public class ConfigManager
                         _shopInfo.diamondReward[i] = int.Parse(shopArray[i].ToString());
                     }
                 } 
-                if (key1 == "gold_cost")
+                if (key == "gold_cost")
                 {
                     _shopInfo.goldCost = new double[shopArray.Count];
                     for (int i = 0; i < shopArray.Count; i++)

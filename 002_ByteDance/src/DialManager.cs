@@ -69,23 +69,23 @@ public class DialManager
         foreach (var item in dialRule.Keys)
         {
             var itemVal = dialRule[item];
-            DialItem val = new DialItem();
-            val.Desc = (string)itemVal["desc"];
-            val.Rate = (int)itemVal["rate"];
-            val.Value = (int)itemVal["reward_value"];
-            val.Type = (string)itemVal["type"];
+            DialItem dialItem = new DialItem();
+            dialItem.Desc = (string)itemVal["desc"];
+            dialItem.Rate = (int)itemVal["rate"];
+            dialItem.Value = (int)itemVal["reward_value"];
+            dialItem.Type = (string)itemVal["type"];
             if (this.rateList.Count == 0)
             {
-                this.rateList.Add(val.Rate);
+                this.rateList.Add(dialItem.Rate);
             }
             else
             {
                 // rateList holds running totals, so rateList[i] is the upper bound of segment i.
                 // Both lists are appended in the same loop, so their indexes match.
-                var rateAdd = this.rateList[this.rateList.Count - 1] + val.Rate;
+                var rateAdd = this.rateList[this.rateList.Count - 1] + dialItem.Rate;
                 this.rateList.Add(rateAdd);
             }
-            this._dialData.Add(val);
+            this._dialData.Add(dialItem);
         }
     }
 
@@ -101,8 +101,7 @@ public class DialManager
         {
             if (ranVal <= this.rateList[i])
             {
-                awardIndex = i;
-                return awardIndex;
+                return i;
             }
         }
 
@@ -118,13 +117,13 @@ public class DialManager
         }
         if (Game2dController.Instance)
         {
-            var count = Game2dController.Instance.GetUnActiveItem();
+            var freeSlots = Game2dController.Instance.GetUnActiveItem();
 
-            if (count == 0)
+            if (freeSlots == 0)
             {
                 return;
             }
-            if (count >= StorageManager.Instance.storage.DialGunList.Count)
+            if (freeSlots >= StorageManager.Instance.storage.DialGunList.Count)
             {
                 for (int i = 0; i < StorageManager.Instance.storage.DialGunList.Count; i++)
                 {
@@ -136,7 +135,7 @@ public class DialManager
             {
                 // Fewer free slots than queued guns: place the oldest first and leave the rest
                 // queued.
-                for (int i = 0; i < count; i++)
+                for (int i = 0; i < freeSlots; i++)
                 {
                     var gun = StorageManager.Instance.storage.DialGunList[0];
                     StorageManager.Instance.storage.DialGunList.RemoveAt(0);

@@ -58,9 +58,9 @@ public class DiamondAwardManager : MonoBehaviour
     
     public static void Init()
     {
-        var temp = new GameObject("DiamondAwardManager");
-        _instance = temp.AddComponent<DiamondAwardManager>();
-        DontDestroyOnLoad(temp);
+        var go = new GameObject("DiamondAwardManager");
+        _instance = go.AddComponent<DiamondAwardManager>();
+        DontDestroyOnLoad(go);
     }
 
 

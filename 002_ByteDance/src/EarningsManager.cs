@@ -132,7 +132,7 @@ public class EarningsManager
     public double GetLastOfflineEarnings()
     {
         _showEarningsTips = false;
-        double seconds = GetDaysDiffer();
+        double seconds = GetSecondsSinceLastOnline();
         if (seconds < GameConst.Instance.GetOfflineMinTime)
         {
             return 0;
@@ -147,7 +147,7 @@ public class EarningsManager
     /// <summary>
     /// Seconds since the last online time the save keeps.
     /// </summary>
-    public double GetDaysDiffer()
+    public double GetSecondsSinceLastOnline()
     {
         DateTime lastTime;
         DateTime.TryParse(StorageManager.Instance.storage.lastOnlineTime, out lastTime);

@@ -70,14 +70,14 @@ public class FastBuyManager
     {
         // Each value is a string of "key:value" pairs split by commas. A key repeated in any entry
         // makes Add throw, and non-numeric parts throw FormatException.
-        Dictionary<string, object> j2 = JsonConvert.DeserializeObject<Dictionary<string, object>>(GameConst.Instance.FastBuyUpadateConfig.ToString());
-        foreach (string key in j2.Keys)
+        Dictionary<string, object> groups = JsonConvert.DeserializeObject<Dictionary<string, object>>(GameConst.Instance.FastBuyUpadateConfig.ToString());
+        foreach (string key in groups.Keys)
         {
-            string[] configs = ((string)j2[key]).Split(',');
+            string[] configs = ((string)groups[key]).Split(',');
             foreach (string config in configs)
             {
-                string[] c = config.Split(':');
-                _updateConfig.Add(Convert.ToInt32(c[0]), Convert.ToInt32(c[1]));
+                string[] parts = config.Split(':');
+                _updateConfig.Add(Convert.ToInt32(parts[0]), Convert.ToInt32(parts[1]));
             }
         }
     }
@@ -87,13 +87,13 @@ public class FastBuyManager
     {
         // Copies into a fixed 50-slot array, so input longer than 50 throws
         // IndexOutOfRangeException.
-        int[] temp = new int[50];
+        int[] copy = new int[50];
         for( var i = 0; i < buyNums.Length; i++)
         {
-            temp[i] = buyNums[i];
+            copy[i] = buyNums[i];
         }
 
-        return temp;
+        return copy;
     }
 
     //增加枪的购买记录
@@ -159,16 +159,16 @@ public class FastBuyManager
 
         // Snapshot taken before the children buy, so choosing the direct purchase can undo their
         // counts.
-        int[] a = StoreBuyNums(buyNums);
-        MyTree levelMy = new MyTree(new TreeData() { Price = 0, Level = 0 });
-        BuyGunFunc(level-1, min_level, buyNums, levelMy, deep-1);
+        int[] storedBuyNums = StoreBuyNums(buyNums);
+        MyTree leftTree = new MyTree(new TreeData() { Price = 0, Level = 0 });
+        BuyGunFunc(level-1, min_level, buyNums, leftTree, deep-1);
         {
-            MyTree level_1My = new MyTree(new TreeData() { Price = 0, Level = 0 });
+            MyTree rightTree = new MyTree(new TreeData() { Price = 0, Level = 0 });
             // Runs after the first subtree, so it sees the prices that subtree raised.
-            BuyGunFunc(level - 1, min_level, buyNums, level_1My, deep-1);
-            if (price > 0 && price < levelMy.NodeData.Price + level_1My.NodeData.Price)
+            BuyGunFunc(level - 1, min_level, buyNums, rightTree, deep-1);
+            if (price > 0 && price < leftTree.NodeData.Price + rightTree.NodeData.Price)
             {
-                RestoreBuyNums(buyNums, a);
+                RestoreBuyNums(buyNums, storedBuyNums);
                 AddBuyNums(level, buyNums);
                 root.NodeData.Price = price;
                 if (tempLevel == 0)
@@ -178,12 +178,12 @@ public class FastBuyManager
             }
             else
             {
-                root.LeftTree = levelMy;
-                root.RightTree = level_1My;
-                root.NodeData.Price = levelMy.NodeData.Price + level_1My.NodeData.Price;
+                root.LeftTree = leftTree;
+                root.RightTree = rightTree;
+                root.NodeData.Price = leftTree.NodeData.Price + rightTree.NodeData.Price;
                 if (tempLevel == 0)
                 {
-                    tempLevel = levelMy.NodeData.Level;
+                    tempLevel = leftTree.NodeData.Level;
                 }
                     
             }

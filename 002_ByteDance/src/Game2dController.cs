@@ -270,14 +270,14 @@ public class Game2dController : MonoBehaviour
         if (AirDropManager.Instance.boxCount > 0)
         {
             var alarm = Instantiate(AirDropAlarm, airDropController.gameObject.transform.parent);
-            var p = alarm.transform.position;
-            var p1 = new Vector3(alarm.transform.position.x - 20, alarm.transform.position.y, alarm.transform.position.z);
-            alarm.transform.position = p1;
+            var shownPos = alarm.transform.position;
+            var hiddenPos = new Vector3(alarm.transform.position.x - 20, alarm.transform.position.y, alarm.transform.position.z);
+            alarm.transform.position = hiddenPos;
             Sequence seq = DOTween.Sequence();
             // The alarm slides in from 20 units to the left, stays for 2 seconds and then slides
             // back out. The airdrop button appears only after the alarm has been destroyed.
-            seq.Append(alarm.transform.DOMove(p, 0.7f).SetEase(Ease.OutBack))
-                .AppendInterval(2f).Append(alarm.transform.DOMove(p1, 0.7f).SetEase(Ease.InBack)).OnComplete(() =>
+            seq.Append(alarm.transform.DOMove(shownPos, 0.7f).SetEase(Ease.OutBack))
+                .AppendInterval(2f).Append(alarm.transform.DOMove(hiddenPos, 0.7f).SetEase(Ease.InBack)).OnComplete(() =>
                 {
                     airDropController.gameObject.SetActive(true);
                     Destroy(alarm);
@@ -485,10 +485,10 @@ public class Game2dController : MonoBehaviour
     {
         if (EarningsManager.Instance.ShowEarningsTips)
         {
-            double earningTime = EarningsManager.Instance.GetLastOfflineEarnings();
+            double offlineEarnings = EarningsManager.Instance.GetLastOfflineEarnings();
             // If there are no offline earnings to show, the sign-in dialog opens instead, after
             // the first-offline flag is cleared.
-            if (earningTime > 0)
+            if (offlineEarnings > 0)
             {
                 if (_tipDialog != null)
                 {
@@ -496,7 +496,7 @@ public class Game2dController : MonoBehaviour
                 }
 
                 _tipDialog = Instantiate(TipDialog, transform.parent);
-                _tipDialog.GetComponent<OfflineDialogController>().Init(earningTime);
+                _tipDialog.GetComponent<OfflineDialogController>().Init(offlineEarnings);
             }
             else
             {
@@ -592,13 +592,13 @@ public class Game2dController : MonoBehaviour
         SellButton.onClick.AddListener(() => { GloablCanvasManager.Instance.ShowTips("将枪拖动到这里来回收"); });
         SignInButton.onClick.AddListener(_openSignInDialog);
         TaskButton.onClick.AddListener(_openTaskDialog);
-        ThemeButton.onClick.AddListener(_openAchievementDialog);
+        ThemeButton.onClick.AddListener(_openThemeLevelDialog);
         ChangeGunButton.onClick.AddListener(_openChangeGunDialog);
         NovicesRewardButton.onClick.AddListener(() =>
         {
-            Dictionary<string, string> p = new Dictionary<string, string>();
-            p.Add("state", "click");
-            AnalysisManager.Instance.TriggerCustomEvent("gunkinger", p);
+            Dictionary<string, string> analysis = new Dictionary<string, string>();
+            analysis.Add("state", "click");
+            AnalysisManager.Instance.TriggerCustomEvent("gunkinger", analysis);
             _openNovicesRewardDialog();
         });
         HelpButton.onClick.AddListener(_openHelpDialog);
@@ -630,7 +630,7 @@ public class Game2dController : MonoBehaviour
         Instantiate(TaskDialog, transform);
     }
 
-    private void _openAchievementDialog()
+    private void _openThemeLevelDialog()
     {
         Instantiate(ThemeLevelDialog, transform);
     }
@@ -787,7 +787,7 @@ public class Game2dController : MonoBehaviour
         }
 
         int max = -1;
-        int mix = 100;
+        int min = 100;
         // Only guns count: empty slots (-1) and boxes (0) are skipped. The gap tip shows once,
         // when the spread between the highest and lowest gun levels exceeds 11.
         foreach (var item in StorageManager.Instance.storage.gunData)
@@ -801,13 +801,13 @@ public class Game2dController : MonoBehaviour
                 max = item.level;
             }
 
-            if (item.level < mix)
+            if (item.level < min)
             {
-                mix = item.level;
+                min = item.level;
             }
         }
 
-        if (max - mix > 11)
+        if (max - min > 11)
         {
             StorageManager.Instance.storage.isFirstHightLevelOver = true;
             FirstOverLevelTips.SetActive(true);
@@ -1111,17 +1111,15 @@ public class Game2dController : MonoBehaviour
 
     public GameObject GetEmptyPoint()
     {
-        GameObject gameObject = null;
         foreach (var item in _pointList)
         {
             if (item.gunData.level == -1)
             {
-                gameObject = item.gameObject;
-                return gameObject;
+                return item.gameObject;
             }
         }
 
-        return gameObject;
+        return null;
     }
 
     public void AddGold(double count = 0)
@@ -1169,19 +1167,19 @@ public class Game2dController : MonoBehaviour
     private void _setupGoldScaleAni()
     {
         //金币缩放动画
-        Sequence s = DOTween.Sequence();
-        s.SetTarget(Goldtext);
-        s.Append(Goldtext.rectTransform.DOScale(1.2f, 0.05f));
-        s.Append(Goldtext.rectTransform.DOScale(1.0f, 0.05f));
+        Sequence textSeq = DOTween.Sequence();
+        textSeq.SetTarget(Goldtext);
+        textSeq.Append(Goldtext.rectTransform.DOScale(1.2f, 0.05f));
+        textSeq.Append(Goldtext.rectTransform.DOScale(1.0f, 0.05f));
         // A loop count of -1 repeats forever; the sequence is stopped only through DOTween.Kill on
         // its target.
-        s.SetLoops(-1);
+        textSeq.SetLoops(-1);
 
-        Sequence seq = DOTween.Sequence();
-        seq.SetTarget(GoldIcon);
-        seq.Append(GoldIcon.rectTransform.DOScale(1.2f, 0.05f));
-        seq.Append(GoldIcon.rectTransform.DOScale(1.0f, 0.05f));
-        seq.SetLoops(-1);
+        Sequence iconSeq = DOTween.Sequence();
+        iconSeq.SetTarget(GoldIcon);
+        iconSeq.Append(GoldIcon.rectTransform.DOScale(1.2f, 0.05f));
+        iconSeq.Append(GoldIcon.rectTransform.DOScale(1.0f, 0.05f));
+        iconSeq.SetLoops(-1);
     }
 
     private void _openGetDiamonDialog()
@@ -1218,7 +1216,7 @@ public class Game2dController : MonoBehaviour
     {
         if (StorageManager.Instance.storage.novicesRewardDayCount <= 6)
         {
-            var script = NovicesRewardManager.Instance.GetDayRewardData(StorageManager.Instance.storage
+            var data = NovicesRewardManager.Instance.GetDayRewardData(StorageManager.Instance.storage
                 .novicesRewardDayCount);
             if (StorageManager.Instance.storage.canNotSignInNovices)
             {
@@ -1227,7 +1225,7 @@ public class Game2dController : MonoBehaviour
             }
             else
             {
-                if (StorageManager.Instance.storage.gateLevel >= script.unlockGateLevel)
+                if (StorageManager.Instance.storage.gateLevel >= data.unlockGateLevel)
                 {
                     NovicesRewardRedPiont.SetActive(true);
                     NovicesRewardRedPiont1.SetActive(false);
@@ -1443,7 +1441,7 @@ public class Game2dController : MonoBehaviour
         {
             // When the app regains focus after enough time away, the offline earnings dialog is
             // shown again.
-            if (EarningsManager.Instance.GetDaysDiffer() >= GameConst.Instance.GetOfflineMinTime)
+            if (EarningsManager.Instance.GetSecondsSinceLastOnline() >= GameConst.Instance.GetOfflineMinTime)
             {
                 EarningsManager.Instance.ShowEarningsTips = true;
                 _showOfflineEarningDialog();
@@ -1491,7 +1489,7 @@ public class Game2dController : MonoBehaviour
     {
         if (ThemeManager.Instance.ShowThemeDialog)
         {
-            _openAchievementDialog();
+            _openThemeLevelDialog();
             ThemeManager.Instance.ShowThemeDialog = false;
         }
     }
@@ -1541,18 +1539,17 @@ public class Game2dController : MonoBehaviour
 
     private List<int> _findCompound()
     {
-        Dictionary<int, List<int>> dic = new Dictionary<int, List<int>>();
+        Dictionary<int, List<int>> slotsByLevel = new Dictionary<int, List<int>>();
         foreach (var item in PointList)
         {
             if (item.gunData.level != -1)
             {
-                if (!dic.ContainsKey(item.gunData.level))
+                if (!slotsByLevel.ContainsKey(item.gunData.level))
                 {
-                    List<int> list2 = new List<int>();
-                    dic.Add(item.gunData.level, list2);
+                    slotsByLevel.Add(item.gunData.level, new List<int>());
                 }
 
-                dic[item.gunData.level].Add(item.gunData.parentId);
+                slotsByLevel[item.gunData.level].Add(item.gunData.parentId);
             }
         }
 
@@ -1560,8 +1557,8 @@ public class Game2dController : MonoBehaviour
         // two or more slots and is below 50, so the finger hint always points at the cheapest
         // merge available. Level 50 is skipped because loaded guns are capped at 50 elsewhere in
         // this class.
-        var targetDic = dic.OrderBy(o => o.Key).ToDictionary(o => o.Key, p => p.Value);
-        foreach (var item in targetDic)
+        var sortedSlotsByLevel = slotsByLevel.OrderBy(o => o.Key).ToDictionary(o => o.Key, p => p.Value);
+        foreach (var item in sortedSlotsByLevel)
         {
             if (item.Value.Count >= 2 && item.Key < 50)
             {
@@ -1628,7 +1625,7 @@ public class Game2dController : MonoBehaviour
                 var weapon = ResourceManager.Instance.LoadResource("MainGunItem/" + skinName);
                 // If the skin prefab cannot be loaded, the default gun prefab is used.
                 weapon = weapon ? weapon : ResourceManager.Instance.LoadResource("MainGunItem/Mauser");
-                GameObject gun = Instantiate(weapon,
+                Instantiate(weapon,
                     NovicesRewardTipsGunPoint.transform);
             }
             else
@@ -1658,7 +1655,7 @@ public class Game2dController : MonoBehaviour
                         data.skinRewards[0].skinId);
                     var weapon = ResourceManager.Instance.LoadResource("MainGunItem/" + skinName);
                     weapon = weapon ? weapon : ResourceManager.Instance.LoadResource("MainGunItem/Mauser");
-                    GameObject gun = Instantiate(weapon
+                    Instantiate(weapon
                         , NovicesRewardTipsGunPoint.transform);
                 }
             }

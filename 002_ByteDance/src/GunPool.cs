@@ -37,27 +37,27 @@ public class GunPool : MonoBehaviour
     /// Takes the first pooled object if there is one, otherwise instantiates the prefab. The parent
     /// applies only to new instances, so a reused object keeps its old parent.
     /// </summary>
-    public GameObject GetObject(GameObject name, Transform parent, GameType.PoolType type)
+    public GameObject GetObject(GameObject prefab, Transform parent, GameType.PoolType type)
     {
-        GameObject temp = null;
+        GameObject pooled = null;
 
         if (poolsDictionary[type].Count == 0)
-            temp = Instantiate(name, parent);
+            pooled = Instantiate(prefab, parent);
         else
         {
-            temp = poolsDictionary[type][0];
-            temp.SetActive(true);
-            poolsDictionary[type].Remove(temp);
+            pooled = poolsDictionary[type][0];
+            pooled.SetActive(true);
+            poolsDictionary[type].Remove(pooled);
         }
 
-        return temp;
+        return pooled;
     }
 
-    public void RemoveObject(GameObject name, GameType.PoolType type)
+    public void RemoveObject(GameObject obj, GameType.PoolType type)
     {
-        name.SetActive(false);
+        obj.SetActive(false);
         // No duplicate check is made, so returning an object twice lets two callers receive it.
-        poolsDictionary[type].Add(name);
+        poolsDictionary[type].Add(obj);
     }
 
     public void DestroyAll()

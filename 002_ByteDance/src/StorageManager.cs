@@ -75,11 +75,11 @@ public class StorageManager
         int newVersion = Interlocked.Increment(ref _version);
         _storage.version = newVersion;
 
-        var entstorage = JObject.FromObject(_storage);
+        var storageJson = JObject.FromObject(_storage);
 
         try
         {
-            UnityWrapper.updateArchiveInfo(entstorage, newVersion, false, (code, msg, data, strData) =>
+            UnityWrapper.updateArchiveInfo(storageJson, newVersion, false, (code, msg, data, strData) =>
             {
                 UnityEngine.Debug.Log("SyncData Success");
             }, (code, msg) =>
@@ -89,7 +89,7 @@ public class StorageManager
                 Loom.QueueOnMainThreadWithDely(() =>
                 {
                     UnityEngine.Debug.LogError("SyncData Fail " + code + " " + msg);
-                    PlayerPrefs.SetString("emergency_storage", JsonConvert.SerializeObject(entstorage));
+                    PlayerPrefs.SetString("emergency_storage", JsonConvert.SerializeObject(storageJson));
                     PlayerPrefs.Save();
                 }, 0);
             });
@@ -100,7 +100,7 @@ public class StorageManager
             UnityEngine.Debug.LogException(e);
             // Only an exception thrown by updateArchiveInfo itself reaches here. The whole save is
             // kept under emergency_storage for the next InitData to read back.
-            PlayerPrefs.SetString("emergency_storage", JsonConvert.SerializeObject(entstorage));
+            PlayerPrefs.SetString("emergency_storage", JsonConvert.SerializeObject(storageJson));
             PlayerPrefs.Save();
             isSuccess = false;
         }
@@ -120,11 +120,11 @@ public class StorageManager
             // deleted either way.
             if (PlayerPrefs.HasKey("emergency_storage"))
             {
-                var str = PlayerPrefs.GetString("emergency_storage");
-                var tmp = JsonConvert.DeserializeObject<Storage>(str);
-                if (tmp.version > _storage.version)
+                var backupJson = PlayerPrefs.GetString("emergency_storage");
+                var backup = JsonConvert.DeserializeObject<Storage>(backupJson);
+                if (backup.version > _storage.version)
                 {
-                    _storage = tmp;
+                    _storage = backup;
                 }
                 PlayerPrefs.DeleteKey("emergency_storage");
             }

@@ -53,10 +53,10 @@ public class TaskManager
         }
         // Saved progress is kept, but reward, target and text are reloaded from config. Config
         // keys missing from the save start at 0; saved keys absent from config stay unchanged.
-        Dictionary<string, JObject> dic = JsonConvert.DeserializeObject<Dictionary<string, JObject>>(GameConst.Instance.GetTaskOption.ToString());
-        foreach (string key in dic.Keys)
+        Dictionary<string, JObject> taskOptions = JsonConvert.DeserializeObject<Dictionary<string, JObject>>(GameConst.Instance.GetTaskOption.ToString());
+        foreach (string key in taskOptions.Keys)
         {
-            JObject value = dic[key];
+            JObject value = taskOptions[key];
             if (!_taskData.ContainsKey(key))
             {
                 _taskData[key] = new TaskData();
@@ -103,15 +103,15 @@ public class TaskManager
     public TaskData SetTaskTimes(string loc)
     {
         Debug.Log("设置任务" + loc);
-        TaskData tempTaskData = null;
+        TaskData completedTask = null;
         if (!_taskData.ContainsKey(loc))
         {
-            return tempTaskData;
+            return completedTask;
         }
         TaskData taskData = _taskData[loc];
         if (taskData == null)
         {
-            return tempTaskData;
+            return completedTask;
         }
         // A claimed task (-1) does not advance.
         if (taskData.times >= 0)
@@ -132,13 +132,13 @@ public class TaskManager
             {
                 Game2dController.Instance.ShowTaskCompeleteDialog();
             }
-            tempTaskData = taskData;
+            completedTask = taskData;
         }
         else if (taskData.times >= taskData.needTimes)
         {
             taskData.times = taskData.needTimes;
         }
-        return tempTaskData;
+        return completedTask;
     }
 
     /// <summary>
@@ -168,15 +168,15 @@ public class TaskManager
     /// </summary>
     public bool IsCanGetTask()
     {
-        bool tempDo = false;
+        bool canGet = false;
         foreach (string key in _taskData.Keys)
         {
             if(_taskData[key].canReceivePrize)
             {
-                tempDo = true;
+                canGet = true;
             }
         }
-        return tempDo;
+        return canGet;
     }
     /// <summary>
     /// 刷新，用于隔天
@@ -197,14 +197,14 @@ public class TaskManager
     public bool showRedDot()
     {
         // True while any task is unclaimed, including ones with no progress yet.
-        bool tempDo = false;
+        bool hasUnclaimed = false;
         foreach(string key in _taskData.Keys)
         {
             if (_taskData[key].times >= 0)
             {
-                tempDo = true;
+                hasUnclaimed = true;
             }
         }
-        return tempDo;
+        return hasUnclaimed;
     }
 }

@@ -67,19 +67,19 @@ public class ThemeManager
     /// </summary>
     public void Init()
     {
-        ThemeData themData1 = new ThemeData();
-        themData1.UnlockLevel = (int)GameConst.Instance.GetThemeUnlockLevel["daily_fruits"];
-        themData1.SceneName = "FruitshopScene";
-        themData1.ShowName = "水果主题";
-        themData1.TaskKey = "daily_fruits";
-        _themeData.Add(Theme.FruitTheme, themData1);
+        ThemeData fruitData = new ThemeData();
+        fruitData.UnlockLevel = (int)GameConst.Instance.GetThemeUnlockLevel["daily_fruits"];
+        fruitData.SceneName = "FruitshopScene";
+        fruitData.ShowName = "水果主题";
+        fruitData.TaskKey = "daily_fruits";
+        _themeData.Add(Theme.FruitTheme, fruitData);
 
-        ThemeData themData2 = new ThemeData();
-        themData2.UnlockLevel = (int)GameConst.Instance.GetThemeUnlockLevel["daily_drink"];
-        themData2.SceneName = "DrinkshopScene";
-        themData2.ShowName = "冷饮主题";
-        themData2.TaskKey = "daily_drink";
-        _themeData.Add(Theme.DrinkTheme, themData2);
+        ThemeData drinkData = new ThemeData();
+        drinkData.UnlockLevel = (int)GameConst.Instance.GetThemeUnlockLevel["daily_drink"];
+        drinkData.SceneName = "DrinkshopScene";
+        drinkData.ShowName = "冷饮主题";
+        drinkData.TaskKey = "daily_drink";
+        _themeData.Add(Theme.DrinkTheme, drinkData);
         if(!StorageManager.Instance.storage.themeLevelData[Theme.DrinkTheme].IsLock)
         {
             _myTheme = Theme.DrinkTheme;
@@ -101,21 +101,21 @@ public class ThemeManager
             this._taskData = taskData;
         }
         // Same rules as TaskManager.Init, using the theme task config.
-        Dictionary<string, JObject> dic = JsonConvert.DeserializeObject<Dictionary<string, JObject>>(GameConst.Instance.GetThemeTaskOption.ToString());
-        foreach (string key in dic.Keys)
+        Dictionary<string, JObject> taskOptions = JsonConvert.DeserializeObject<Dictionary<string, JObject>>(GameConst.Instance.GetThemeTaskOption.ToString());
+        foreach (string key in taskOptions.Keys)
         {
-            JObject value = dic[key];
+            JObject option = taskOptions[key];
             if (!_taskData.ContainsKey(key))
             {
                 _taskData[key] = new TaskData();
                 _taskData[key].times = 0;
                 _taskData[key].type = key;
             }
-            _taskData[key].prizeNum = (int)value["reward_value"];
-            _taskData[key].prizeType = (string)value["type"];
-            _taskData[key].needTimes = (int)value["times"];
-            _taskData[key].taskDesc = (string)value["desc"];
-            _taskData[key].taskName = (string)value["name"];
+            _taskData[key].prizeNum = (int)option["reward_value"];
+            _taskData[key].prizeType = (string)option["type"];
+            _taskData[key].needTimes = (int)option["times"];
+            _taskData[key].taskDesc = (string)option["desc"];
+            _taskData[key].taskName = (string)option["name"];
             _taskData[key].key = key;
             if (_taskData[key].times >= _taskData[key].needTimes)
             {
@@ -167,20 +167,20 @@ public class ThemeManager
     {
         // Advances the current theme's task, found through its TaskKey, so Init must have filled
         // _themeData. The return value follows TaskManager.SetTaskTimes.
-        TaskData tempTaskData = null;
+        TaskData completedTask = null;
         if (_myTheme == Theme.End)
         {
-            return tempTaskData;
+            return completedTask;
         }
         if (!_taskData.ContainsKey(_themeData[_myTheme].TaskKey))
         {
-            return tempTaskData;
+            return completedTask;
         }
         Debug.Log("设置任务" + _myTheme);
         TaskData taskData = _taskData[_themeData[_myTheme].TaskKey];
         if (taskData == null)
         {
-            return tempTaskData;
+            return completedTask;
         }
         if (taskData.times >= 0)
         {
@@ -193,13 +193,13 @@ public class ThemeManager
             TutorialStepManager.Instance.showTaksDialog = true;
             TutorialStepManager.Instance.taskData = taskData;
             TutorialStepManager.Instance.taskType = TaskType.theme;
-            tempTaskData = taskData;
+            completedTask = taskData;
         }
         else if (taskData.times >= taskData.needTimes)
         {
             taskData.times = taskData.needTimes;
         }
-        return tempTaskData;
+        return completedTask;
     }
 
     public GameLevel GetThemeGameLevel(int level)
@@ -212,8 +212,8 @@ public class ThemeManager
     /// </summary>
     public bool IsDiamdiond(int level)
     {
-        var lastLevel = ConfigManager.Instance.themeGateLevelConfig[_myTheme][StorageManager.Instance.storage.themeLevelData[_myTheme].HightGetLevel];
-        return lastLevel[lastLevel.Count - 1] == level;
+        var gateLevels = ConfigManager.Instance.themeGateLevelConfig[_myTheme][StorageManager.Instance.storage.themeLevelData[_myTheme].HightGetLevel];
+        return gateLevels[gateLevels.Count - 1] == level;
     }
     /// <summary>
     /// 获得递进索引
@@ -251,13 +251,13 @@ public class ThemeManager
     {
         // Break leaves only the inner loop, so if GateLevel appears in several groups, the last
         // group wins.
-        foreach (var lastLevel in ConfigManager.Instance.themeGateLevelConfig[_myTheme])
+        foreach (var group in ConfigManager.Instance.themeGateLevelConfig[_myTheme])
         {
-            foreach (var value in lastLevel.Value)
+            foreach (var value in group.Value)
             {
                 if (value == StorageManager.Instance.storage.themeLevelData[_myTheme].GateLevel)
                 {
-                    StorageManager.Instance.storage.themeLevelData[_myTheme].HightGetLevel = lastLevel.Key;
+                    StorageManager.Instance.storage.themeLevelData[_myTheme].HightGetLevel = group.Key;
                     break;
                 }
             }

@@ -121,7 +121,7 @@ public class UpdateManager
         _gzhName = (string)GameConst.Instance.GetUpdateConfig["gzh_name"];
 
         // Resetting the flag lets the update prompt come back once after each Init.
-        isUpdate = false;
+        _promptShown = false;
     }
 
     public void UpdateApp()
@@ -129,14 +129,14 @@ public class UpdateManager
         ElreRel.UpdateUtils.UpdateNewVersion(_updateUrl);
     }
 
-    bool isUpdate;
+    bool _promptShown;
     /// <summary>
     /// With status true this only reports whether the store version is newer. Otherwise it returns
     /// true at most once per Init, and only while AuditStatus is below 1.
     /// </summary>
     public bool CheckUpdateStatus(bool status = false)
     {
-        bool isNew = _compareStringSize(_version, ElreRel.GameConfig.Instance.Version);
+        bool isNew = _isNewerVersion(_version, ElreRel.GameConfig.Instance.Version);
 
         if (status)
         {
@@ -144,9 +144,9 @@ public class UpdateManager
         }
         else
         {
-            if (isNew && !isUpdate && ConfigManager.Instance.AuditStatus < 1)
+            if (isNew && !_promptShown && ConfigManager.Instance.AuditStatus < 1)
             {
-                isUpdate = true;
+                _promptShown = true;
                 return true;
             }
             else
@@ -156,21 +156,21 @@ public class UpdateManager
         }
     }
 
-    private bool _compareStringSize(string str1, string str2)
+    private bool _isNewerVersion(string version, string currentVersion)
     {
-        if (str1 == null || str2 == null) return false;
+        if (version == null || currentVersion == null) return false;
         // Compared part by part, so 1.10.0 is newer than 1.9.5; a missing part counts as 0.
-        string[] v_s = str1.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
-        string[] vc_s = str2.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] parts = version.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] currentParts = currentVersion.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
 
-        int maxLength = Mathf.Max(v_s.Length, vc_s.Length);
+        int maxLength = Mathf.Max(parts.Length, currentParts.Length);
 
         for (int i = 0; i < maxLength; i++)
         {
-            double v_i = i < v_s.Length ? Convert.ToDouble(v_s[i]) : 0;
-            double vc_i = i < vc_s.Length ? Convert.ToDouble(vc_s[i]) : 0;
-            if (v_i != vc_i)
-                return v_i - vc_i > 0;
+            double part = i < parts.Length ? Convert.ToDouble(parts[i]) : 0;
+            double currentPart = i < currentParts.Length ? Convert.ToDouble(currentParts[i]) : 0;
+            if (part != currentPart)
+                return part - currentPart > 0;
         }
 
         return false;
