@@ -9,9 +9,9 @@ public class CameraAdjust : MonoBehaviour
     {
         // Screen height at the 750 design width. For a 1080x2340 screen that is 1625, and the FOV
         // is scaled by 1625/1334≈1.22.
-        int manualHeight = Mathf.RoundToInt((System.Convert.ToSingle(this.ManualWidth) / (float)Screen.width) * (float)Screen.height);
-        Camera component = base.GetComponent<Camera>();
-        float num2 = System.Convert.ToSingle(((float)manualHeight) / ((float)this.ManualHeight));
-        component.fieldOfView *= num2;
+        int scaledHeight = Mathf.RoundToInt((System.Convert.ToSingle(this.ManualWidth) / (float)Screen.width) * (float)Screen.height);
+        Camera cam = base.GetComponent<Camera>();
+        float fovScale = System.Convert.ToSingle(((float)scaledHeight) / ((float)this.ManualHeight));
+        cam.fieldOfView *= fovScale;
     }
 }

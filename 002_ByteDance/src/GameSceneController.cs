@@ -76,8 +76,7 @@ public class GameSceneController : MonoBehaviour
         {
             return null;
         }
-        TargetController targetController = _currentTarget.GetComponent<TargetController>();
-        return targetController;
+        return _currentTarget.GetComponent<TargetController>();
     }
 
     /// <summary>

@@ -140,9 +140,9 @@ public class PlayerCharatorController : MonoBehaviour
             // childCount during this loop; the loop uses a cached count.
             GameObject.Destroy(Weapon.GetChild(i).gameObject);
         }
-        GameObject o = GameObject.Instantiate(ResourceManager.Instance.LoadResource(string.Format("Weapon/{0}", weaponName)));
-        o.transform.SetParent(Weapon, false);
-        _weaponController = o.GetComponent<WeaponController>();
+        GameObject weaponObject = GameObject.Instantiate(ResourceManager.Instance.LoadResource(string.Format("Weapon/{0}", weaponName)));
+        weaponObject.transform.SetParent(Weapon, false);
+        _weaponController = weaponObject.GetComponent<WeaponController>();
         _weaponController.Init(this);
         Debug.Log("Setup Eye: " + Eye.GetInstanceID());
         // If the config lookup throws, WeaponDamage and CurrentGunInfo keep their previous values.
@@ -166,7 +166,7 @@ public class PlayerCharatorController : MonoBehaviour
         _weaponController.ShotAction += () => { this._sceneController.UIController.PlayAimAnimation(); _cameraRecoil.value = new Vector3(-_weaponController.RecoilY * _recoilFactor, UnityEngine.Random.Range(-_weaponController.RecoilX * _recoilFactor, _weaponController.RecoilX * _recoilFactor), 0); if(AudioManager.Instance.VibrateStatus) Handheld.Vibrate();
             if (_sceneController.GetType() == typeof(WorkshopSceneController))
             {
-                if ((int)TutorialStepManager.Instance.tutorialStep >= 4 && StorageManager.Instance.storage.level <= 5)
+                if (TutorialStepManager.Instance.tutorialStep >= GameType.TutorialStep.secondGame && StorageManager.Instance.storage.level <= 5)
                 {
                     _shootCount++;
                     if (!_shoot)

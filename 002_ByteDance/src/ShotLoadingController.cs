@@ -7,9 +7,9 @@ using UnityEngine.UI;
 /// complete and hides itself.
 /// </summary>
 public class ShotLoadingController : MonoBehaviour {
-	private float _tempItemNeedTime;
+	private float _timePerItem;
 
-	private float _itemNeedTime;
+	private float _itemTimeLeft;
 	[HideInInspector]
 	public Sprite LightBulletSprite;
 	[HideInInspector]
@@ -25,15 +25,15 @@ public class ShotLoadingController : MonoBehaviour {
 		_controller = this.gameObject.GetComponentInParent<GameUIController>();
 		var gunInfomation = _controller.SceneController.PlayerCharator.CurrentGunInfo;
 		// Six icons share the reload evenly, e.g. a 1.2 s reload lights one every 0.2 s.
-		_tempItemNeedTime = gunInfomation.ReloadTime / 6;
-		_itemNeedTime = _tempItemNeedTime;
+		_timePerItem = gunInfomation.ReloadTime / 6;
+		_itemTimeLeft = _timePerItem;
 	}
 
 	public void ResetPanel()
 	{
 		_recover();
 		_index = 0;
-		_itemNeedTime = _tempItemNeedTime;
+		_itemTimeLeft = _timePerItem;
 	}
 
 	private void _setProgerss(int index)
@@ -64,9 +64,9 @@ public class ShotLoadingController : MonoBehaviour {
 	private int _index;
 	private void Update()
 	{
-		_itemNeedTime -= Time.deltaTime;
-		if (_itemNeedTime <= 0) {
-			_itemNeedTime = _tempItemNeedTime;
+		_itemTimeLeft -= Time.deltaTime;
+		if (_itemTimeLeft <= 0) {
+			_itemTimeLeft = _timePerItem;
 			_setProgerss(_index);
 			_index++;
 			if (_index >= 6) {

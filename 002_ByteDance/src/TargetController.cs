@@ -237,9 +237,9 @@ public class TargetController : MonoBehaviour
                 break;
 
             case TargetObjectType.RingTargetNormal:
-                Vector3 hitMinPos = AimLocation.transform.parent.worldToLocalMatrix.MultiplyPoint(hit.point);
-                hitMinPos.z = 0;
-                Vector3 radius = AimLocation.transform.localPosition - hitMinPos;
+                Vector3 ringHitPos = AimLocation.transform.parent.worldToLocalMatrix.MultiplyPoint(hit.point);
+                ringHitPos.z = 0;
+                Vector3 radius = AimLocation.transform.localPosition - ringHitPos;
                 // Score drops by one for every TargetMinRadius of distance from the centre in the
                 // target's plane: with radius 0.1, a hit 0.25 away gives 10 - 2 = 8. Far hits can
                 // go to zero or below.
@@ -248,10 +248,10 @@ public class TargetController : MonoBehaviour
                 _sceneController.UIController.UpdateTargetHitNoitfy(TargetType, ringScore, hit);
                 break;
             case TargetObjectType.NewRingTargetNormal:
-                Vector3 hitminPos = AimLocation.transform.parent.worldToLocalMatrix.MultiplyPoint(hit.point);
-                hitminPos.z = 0;
-                Vector3 rs = AimLocation.transform.localPosition - hitminPos;
-                var score = 10 - Mathf.FloorToInt(rs.magnitude / TargetMinRadius);
+                Vector3 newRingHitPos = AimLocation.transform.parent.worldToLocalMatrix.MultiplyPoint(hit.point);
+                newRingHitPos.z = 0;
+                Vector3 newRingOffset = AimLocation.transform.localPosition - newRingHitPos;
+                var score = 10 - Mathf.FloorToInt(newRingOffset.magnitude / TargetMinRadius);
                 InfoManager.Instance.TrainningEarnning += score * InfoManager.Instance.averageEarning * 0.1 * GameConst.Instance.GetTrainHitreward;
                 if(score >= 10)
                 {
@@ -280,9 +280,9 @@ public class TargetController : MonoBehaviour
                         {
 
                             // Fracture takes a point in this object's local space.
-                            var impointPoint = transform.worldToLocalMatrix.MultiplyPoint(hit.point);
+                            var localImpactPoint = transform.worldToLocalMatrix.MultiplyPoint(hit.point);
                             _impactPoint = hit.point;
-                            _fractureResult = _fractureCeometry.Fracture(impointPoint);
+                            _fractureResult = _fractureCeometry.Fracture(localImpactPoint);
                             // The object is kept for 5 s so the pieces can fly apart before
                             // removal.
                             Destroy(gameObject, 5f);

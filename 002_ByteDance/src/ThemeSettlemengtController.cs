@@ -151,15 +151,15 @@ public class ThemeSettlemengtController : MonoBehaviour
         FailTipText.text = "使用高级枪可以更容易过关";
         // The recommended gun comes from the current GateLevel. If the skin prefab fails to load,
         // Mauser is used so that Instantiate never gets null.
-        var ss = ThemeManager.Instance.GetThemeGameLevel(StorageManager.Instance.storage
+        var gameLevel = ThemeManager.Instance.GetThemeGameLevel(StorageManager.Instance.storage
             .themeLevelData[ThemeManager.Instance.MyTheme].GateLevel);
-        String equipSkinPrefabName = SkinManager.Instance.GetEquipSkinPrefabName(ss.RecommendLevel);
+        String equipSkinPrefabName = SkinManager.Instance.GetEquipSkinPrefabName(gameLevel.RecommendLevel);
         var model = ResourceManager.Instance.LoadResource("ShopGunItem/"+equipSkinPrefabName);
 
         model = model ? model :ResourceManager.Instance.LoadResource("ShopGunItem/Mauser");
         
         Instantiate(model, GunContainer.transform);
-        GunName.text = String.Format("本关推荐等级 LV.{0}" ,ss.RecommendLevel);
+        GunName.text = String.Format("本关推荐等级 LV.{0}" ,gameLevel.RecommendLevel);
     }
 
     private void Pass()
@@ -209,9 +209,9 @@ public class ThemeSettlemengtController : MonoBehaviour
             // Levels left equal the group size minus the 1-based position. With 5 in the group at
             // position 2, the text reads "再过3关".
             int sessionLevel = ThemeManager.Instance.GetLevelIndex() + 1;
-            int i = ConfigManager.Instance.themeGateLevelConfig[ThemeManager.Instance.MyTheme][
+            int groupLevelCount = ConfigManager.Instance.themeGateLevelConfig[ThemeManager.Instance.MyTheme][
                 StorageManager.Instance.storage.themeLevelData[ThemeManager.Instance.MyTheme].HightGetLevel].Count;
-            LevelTips.text = "再过" + (i - sessionLevel + "关,即可领取钻石奖励");
+            LevelTips.text = "再过" + (groupLevelCount - sessionLevel + "关,即可领取钻石奖励");
             NextLevelButton.gameObject.SetActive(true);
         }
     }

@@ -42,12 +42,12 @@ public class TrainingSceneController : GameSceneController {
 		}
 
 		// 打点，取训练次数
-		Dictionary<string, string> tmpParam = new Dictionary<string, string> { { "gametype", "training_begin" } };
-		AnalysisManager.Instance.TriggerCustomEvent("game_times", tmpParam);
+		Dictionary<string, string> gameTimesParam = new Dictionary<string, string> { { "gametype", "training_begin" } };
+		AnalysisManager.Instance.TriggerCustomEvent("game_times", gameTimesParam);
 
 		// 打点，取训练关卡等级
-		Dictionary<string, string> tmpParam1 = new Dictionary<string, string> { { "state", InfoManager.Instance.currentSelectGunLevel.ToString() } };
-		AnalysisManager.Instance.TriggerCustomEvent("training_level", tmpParam1);
+		Dictionary<string, string> levelParam = new Dictionary<string, string> { { "state", InfoManager.Instance.currentSelectGunLevel.ToString() } };
+		AnalysisManager.Instance.TriggerCustomEvent("training_level", levelParam);
 
 		// Rebuilt on every start so the diamond weight zeroed in the previous round is restored.
 		_weightSelectList = new WeightSelect.WeightSelectItem<string[]>[] {
@@ -139,7 +139,7 @@ public class TrainingSceneController : GameSceneController {
 		base.ReplayReporte();
 
 		// 打点，取训练次数
-		Dictionary<string, string> tmpParam = new Dictionary<string, string> { { "gametype", "training_again" } };
-		AnalysisManager.Instance.TriggerCustomEvent("game_times", tmpParam);
+		Dictionary<string, string> gameTimesParam = new Dictionary<string, string> { { "gametype", "training_again" } };
+		AnalysisManager.Instance.TriggerCustomEvent("game_times", gameTimesParam);
 	}
 }

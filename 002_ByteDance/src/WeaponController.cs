@@ -232,11 +232,11 @@ public class WeaponController : MonoBehaviour {
 	private void _playHitEffect(RaycastHit hit, Vector3 hitDirection, bool hitTarget) {
 		// Orients the effect's up axis along the surface normal; parenting keeps it attached to
 		// moving objects.
-		var old = Quaternion.FromToRotation(Vector3.up, hit.normal);
+		var rotation = Quaternion.FromToRotation(Vector3.up, hit.normal);
 		GameObject hole = Instantiate(
 			Spark,
 			hit.point,
-			old);
+			rotation);
 		hole.transform.SetParent(hit.collider.transform, true);
 		if (hitTarget) {
 			// Marks on targets last 60 s, elsewhere 10 s.

@@ -12,12 +12,12 @@ public class WorkshopSceneController : LevelBaseSceneController {
 		InfoManager.Instance.WorkshopLevel = StorageManager.Instance.storage.gateLevel;
 
 		// 打点，取拆解模式闯关次数
-		Dictionary<string, string> tmpParam = new Dictionary<string, string> { { "gametype", "checkpoint_begin" } };
-		AnalysisManager.Instance.TriggerCustomEvent("game_times", tmpParam);
+		Dictionary<string, string> gameTimesParam = new Dictionary<string, string> { { "gametype", "checkpoint_begin" } };
+		AnalysisManager.Instance.TriggerCustomEvent("game_times", gameTimesParam);
 
 		// 打点，取关卡编号
-		Dictionary<string, string> tmpParam1 = new Dictionary<string, string> { { "state", InfoManager.Instance.WorkshopLevel + "_" + InfoManager.Instance.currentSelectGunLevel } };
-		AnalysisManager.Instance.TriggerCustomEvent("checkpoint_level", tmpParam1);
+		Dictionary<string, string> levelParam = new Dictionary<string, string> { { "state", InfoManager.Instance.WorkshopLevel + "_" + InfoManager.Instance.currentSelectGunLevel } };
+		AnalysisManager.Instance.TriggerCustomEvent("checkpoint_level", levelParam);
 
 		// Both enter-stage callbacks are empty, so the result of this report does not affect play.
 		UnityWrapper.reportEnterStage(InfoManager.Instance.WorkshopLevel, delegate (int code, string msg, JObject data, string strData) {
@@ -31,15 +31,15 @@ public class WorkshopSceneController : LevelBaseSceneController {
 	public override void ReplayReporte() {
 		base.ReplayReporte();
 
-		Dictionary<string, string> tmpParam = new Dictionary<string, string> { { "gametype", "checkpoint_return" } };
-		AnalysisManager.Instance.TriggerCustomEvent("game_times", tmpParam);
+		Dictionary<string, string> gameTimesParam = new Dictionary<string, string> { { "gametype", "checkpoint_return" } };
+		AnalysisManager.Instance.TriggerCustomEvent("game_times", gameTimesParam);
 	}
 
 	public override void NextLevelReporte() {
 		base.NextLevelReporte();
 
-		Dictionary<string, string> tmpParam = new Dictionary<string, string> { { "gametype", "checkpoint_next" } };
-		AnalysisManager.Instance.TriggerCustomEvent("game_times", tmpParam);
+		Dictionary<string, string> gameTimesParam = new Dictionary<string, string> { { "gametype", "checkpoint_next" } };
+		AnalysisManager.Instance.TriggerCustomEvent("game_times", gameTimesParam);
 	}
 
 	protected override GameLevel GetGameLevel() {

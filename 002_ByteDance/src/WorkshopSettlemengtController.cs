@@ -198,8 +198,8 @@ public class WorkshopSettlemengtController : MonoBehaviour
         TitleImage.sprite = FallTitle;
         FailTipText.text = "枪支等级越高过关越容易！";
         var gameLevel = ConfigManager.Instance.GetGameLevel(StorageManager.Instance.storage.gateLevel);
-        var name = SkinManager.Instance.GetEquipSkinPrefabName(gameLevel.RecommendLevel);
-        var prefab = ResourceManager.Instance.LoadResource("ShopGunItem/" + name);
+        var prefabName = SkinManager.Instance.GetEquipSkinPrefabName(gameLevel.RecommendLevel);
+        var prefab = ResourceManager.Instance.LoadResource("ShopGunItem/" + prefabName);
         // Falls back to the Mauser item when no prefab exists for the recommended skin name.
         prefab = prefab != null ? prefab : ResourceManager.Instance.LoadResource("ShopGunItem/Mauser");
         Instantiate(prefab, GunContainer.transform);
@@ -279,11 +279,11 @@ public class WorkshopSettlemengtController : MonoBehaviour
         // group's first level, and each tick is centred on offset * i.
         for (int i = 0; i <= total; i++)
         {
-            var cout = Instantiate(LevelCoutPrefab, LevelSlider.gameObject.transform);
-            var offlX = offset * i - cout.GetComponent<RectTransform>().rect.width / 2;
-            cout.transform.localPosition = new Vector3(cout.transform.localPosition.x + offlX,
-                cout.transform.localPosition.y, cout.transform.localPosition.z);
-            cout.GetComponentInChildren<Text>().text = (ConfigManager.Instance.gateLevelConfig[
+            var tick = Instantiate(LevelCoutPrefab, LevelSlider.gameObject.transform);
+            var offsetX = offset * i - tick.GetComponent<RectTransform>().rect.width / 2;
+            tick.transform.localPosition = new Vector3(tick.transform.localPosition.x + offsetX,
+                tick.transform.localPosition.y, tick.transform.localPosition.z);
+            tick.GetComponentInChildren<Text>().text = (ConfigManager.Instance.gateLevelConfig[
                            StorageManager.Instance.storage.hightGetLevel][0] + i - 1).ToString();
         }
     }
@@ -310,13 +310,13 @@ public class WorkshopSettlemengtController : MonoBehaviour
     private void checkShowAd() {
         var gameover_start = GameConst.Instance.gameover_start;
         var interval = GameConst.Instance.gameover_interval;
-        var levelIndex = StorageManager.Instance.storage.gateLevel;
+        var gateLevel = StorageManager.Instance.storage.gateLevel;
 
-        var hasInteraction = levelIndex >= gameover_start && (levelIndex - gameover_start) % interval == 0;
+        var hasInteraction = gateLevel >= gameover_start && (gateLevel - gameover_start) % interval == 0;
 
         var halfscreen_start = GameConst.Instance.halfscreen_gameover_start_level;
         var halfscreen_interval = GameConst.Instance.halfscreen_gameover_interval;
-        var hasHalfScreen = levelIndex >= halfscreen_start && (levelIndex - halfscreen_start) % halfscreen_interval == 0;
+        var hasHalfScreen = gateLevel >= halfscreen_start && (gateLevel - halfscreen_start) % halfscreen_interval == 0;
         // Each branch hides the main exit button and restores it after next_button_delayed. The ad
         // is then scheduled with Invoke, so the exit is held back until just before the ad.
         if (hasInteraction && GameConst.Instance.original_ad_show == 1 && !hasHalfScreen) {

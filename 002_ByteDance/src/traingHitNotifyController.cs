@@ -99,17 +99,17 @@ public class TraingHitNotifyController: MonoBehaviour
     {
         if(_eye)
         {
-            Vector2 pos_s = _eye.WorldToScreenPoint(_tracingPos);
+            Vector2 pos = _eye.WorldToScreenPoint(_tracingPos);
 
             Vector2 size2D = _canvas.GetComponent<RectTransform>().sizeDelta;
 
             // Screen pixels are changed to canvas units centred on the middle: at 1920 wide with a
             // 1080-wide canvas, screen x 1440 becomes (1440 - 960) / 1920 * 1080 = 270.
-            pos_s.x = pos_s.x - Screen.width / 2;
-            pos_s.y = pos_s.y - Screen.height / 2;
-            pos_s.x = pos_s.x / Screen.width * size2D.x;
-            pos_s.y = pos_s.y / Screen.height * size2D.y;
-            _rectTransform.anchoredPosition = pos_s;
+            pos.x = pos.x - Screen.width / 2;
+            pos.y = pos.y - Screen.height / 2;
+            pos.x = pos.x / Screen.width * size2D.x;
+            pos.y = pos.y / Screen.height * size2D.y;
+            _rectTransform.anchoredPosition = pos;
 
         }
         
