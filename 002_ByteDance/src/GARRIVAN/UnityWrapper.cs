@@ -603,7 +603,7 @@ namespace GARRIVAN
         }
 
 
-        private static Hashtable _commonTimeCostDbj = new Hashtable();
+        private static Hashtable _commonTimeCostHashtable = new Hashtable();
 
         /// <summary>
         /// Reports one tutorial step by id. The result comes back through the listener.
