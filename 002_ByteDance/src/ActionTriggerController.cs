@@ -21,9 +21,9 @@ public class ActionTriggerController : MonoBehaviour
     /// </summary>
     public bool GetFireDown()
     {
-        var getValue = _fireDown;
+        var wasFireDown = _fireDown;
         _fireDown = false;
-        return getValue;
+        return wasFireDown;
     }
     
     public bool GetFire()

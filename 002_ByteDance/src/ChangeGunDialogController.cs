@@ -39,12 +39,12 @@ public class ChangeGunDialogController : MonoBehaviour
         // Each level moves the bar by about 0.0217, so level 1 gives 1 (the top) and level 47
         // gives about 0.002; a negative result is clamped just above 0.
         float value = (StorageManager.Instance.storage.showGunData.level - 1) * 0.021691974243f;
-        float valueT = 1 - value;
-        if (valueT<0)
+        float barValue = 1 - value;
+        if (barValue<0)
         {
-            valueT = 0.0001f;
+            barValue = 0.0001f;
         }
-        scrollRect.verticalScrollbar.value = valueT;
+        scrollRect.verticalScrollbar.value = barValue;
 
 
     }

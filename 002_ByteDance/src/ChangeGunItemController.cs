@@ -61,8 +61,8 @@ public class ChangeGunItemController : MonoBehaviour
             SkinIcon.SetActive(true);
             SkinButton.gameObject.GetComponent<Image>().sprite = BG;
             SkinButton.onClick.AddListener(() => {
-                GameObject  obj =  Instantiate(ChangeSkinDialog, Game2dController.Instance.transform);
-                obj.GetComponent<ChangeSkinDialogController>().Init(_level);
+                GameObject  dialog =  Instantiate(ChangeSkinDialog, Game2dController.Instance.transform);
+                dialog.GetComponent<ChangeSkinDialogController>().Init(_level);
             });
             //皮肤效果图刷新
             Effect.SetActive(true);

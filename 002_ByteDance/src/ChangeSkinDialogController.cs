@@ -34,7 +34,7 @@ public class ChangeSkinDialogController : MonoBehaviour
         _level = level;
         // The raw image is sized from the preview render texture's aspect ratio while keeping its
         // height.
-        float ratio = (float)Game2dController.Instance.showAreaController.gunAreaTexture.texelSize.y / (float)Game2dController.Instance.showAreaController.gunAreaTexture.texelSize.x;
+        float ratio = Game2dController.Instance.showAreaController.gunAreaTexture.texelSize.y / Game2dController.Instance.showAreaController.gunAreaTexture.texelSize.x;
         IconImage.GetComponent<RectTransform>().sizeDelta = new Vector2(IconImage.GetComponent<RectTransform>().sizeDelta.y * ratio, IconImage.GetComponent<RectTransform>().sizeDelta.y);
         IconImage.texture = Game2dController.Instance.showAreaController.gunAreaTexture;
         Game2dController.Instance.showGunController.ShowOtherGun(_level);

@@ -19,11 +19,11 @@ public class EffectDestory : MonoBehaviour
 	private float ParticleSystemLength()
 	{
 		//获取所有粒子系统
-		ParticleSystem[] pss = transform.GetComponentsInChildren<ParticleSystem>();
+		ParticleSystem[] particleSystems = transform.GetComponentsInChildren<ParticleSystem>();
 		// Systems with emission disabled are skipped, so with none the result stays 0.
 		float maxTime = 0;
 		//便利所有粒子系统
-		foreach (ParticleSystem ps in pss)
+		foreach (ParticleSystem ps in particleSystems)
 		{
 			//如果粒子系统激活并且有发射效果
 			if (ps.emission.enabled)

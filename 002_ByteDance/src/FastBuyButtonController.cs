@@ -40,8 +40,8 @@ public class FastBuyButtonController : MonoBehaviour
         }
 
         var prefabeName = ConfigManager.Instance.GetGunInfomationConfig(level).PrefabeName;
-        GameObject iconImage = ResourceManager.Instance.LoadResource("FastBuyButtonItem/" + prefabeName);
-        iconImage = iconImage ? iconImage : ResourceManager.Instance.LoadResource("FastBuyButtonItem/Mauser");
-        _iconImage = Instantiate(iconImage , IconPoint.transform);
+        GameObject iconPrefab = ResourceManager.Instance.LoadResource("FastBuyButtonItem/" + prefabeName);
+        iconPrefab = iconPrefab ? iconPrefab : ResourceManager.Instance.LoadResource("FastBuyButtonItem/Mauser");
+        _iconImage = Instantiate(iconPrefab , IconPoint.transform);
     }
 }

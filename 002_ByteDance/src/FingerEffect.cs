@@ -23,8 +23,8 @@ public class FingerEffect : MonoBehaviour
         // When IgnoreTimeScale is true, the hint keeps moving while timeScale is 0.
         _sequence.SetUpdate(IgnoreTimeScale);
         // This object's own RectTransform, so slide distance is its own width.
-        RectTransform parent = gameObject.GetComponent<RectTransform>();
-        float parentWidth = parent.rect.width;
+        RectTransform selfRect = gameObject.GetComponent<RectTransform>();
+        float selfWidth = selfRect.rect.width;
         switch (type)
         {
             case EffectType.scale:
@@ -36,21 +36,21 @@ public class FingerEffect : MonoBehaviour
             case EffectType.slider:
                 // Slides right by one own width, e.g. x 100 and width 80 end at 180, then jumps
                 // back each second.
-                Vector3 endV3 = new Vector3(parent.localPosition.x + parentWidth, parent.localPosition.y, parent.localPosition.z);
-                _sequence.Append(parent.DOLocalMove(endV3, 1).SetLoops(-1,LoopType.Restart));
+                Vector3 endPos = new Vector3(selfRect.localPosition.x + selfWidth, selfRect.localPosition.y, selfRect.localPosition.z);
+                _sequence.Append(selfRect.DOLocalMove(endPos, 1).SetLoops(-1,LoopType.Restart));
                 _sequence.SetLoops(-1,LoopType.Restart);
                 break;
             case EffectType.sliderToShow:
-                RectTransform sTP = ShowAreaBox.GetComponent<RectTransform>();
+                RectTransform showAreaRect = ShowAreaBox.GetComponent<RectTransform>();
                 // When the first point's gun level is -1, the finger starts one width to the right
                 // first.
                 if (Game2dController.Instance.PointList[0].gunData.level == -1)
                 {
-                    parent.localPosition = new Vector3(parent.localPosition.x + parentWidth, parent.localPosition.y, parent.localPosition.z);
+                    selfRect.localPosition = new Vector3(selfRect.localPosition.x + selfWidth, selfRect.localPosition.y, selfRect.localPosition.z);
                 }
                 // Moves to ShowAreaBox's localPosition, which lands on the box only when both
                 // share one parent.
-                _sequence.Append(parent.DOLocalMove(sTP.localPosition, 1.2f).SetLoops(-1, LoopType.Restart));
+                _sequence.Append(selfRect.DOLocalMove(showAreaRect.localPosition, 1.2f).SetLoops(-1, LoopType.Restart));
                 _sequence.SetLoops(-1, LoopType.Restart);
                 break;
         }

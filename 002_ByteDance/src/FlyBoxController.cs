@@ -21,9 +21,9 @@ public class FlyBoxController : MonoBehaviour
     {
         // Rolls 1 to 100; level_2 is the percent chance of a level 2 box, so 30 gives level 2 on
         // rolls 1 to 30.
-        var ran = new System.Random().Next(1, 101);
+        var roll = new System.Random().Next(1, 101);
         var boxLevel = 1;
-        if (ran <= (int)GameConst.Instance.FlyBoxConfig["level_2"])
+        if (roll <= (int)GameConst.Instance.FlyBoxConfig["level_2"])
         {
             boxLevel = 2;
         }

@@ -44,15 +44,15 @@ public class GetDiamondDialogController : MonoBehaviour {
     void Start() {
         GameConst.Instance.sdkManager.showbanner("banner");
         DiamondAwardManager.Instance.UpdateAwardTime();
-        var level = new Dictionary<string, string>();
-        level.Add("state", "open");
-        AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", level);
+        var analysis = new Dictionary<string, string>();
+        analysis.Add("state", "open");
+        AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", analysis);
         _init();
         GetButton.onClick.AddListener(_getDiamondClick);
         ClickButton.onClick.AddListener(() => {
-            var level1 = new Dictionary<string, string>();
-            level1.Add("state", "close");
-            AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", level1);
+            var closeAnalysis = new Dictionary<string, string>();
+            closeAnalysis.Add("state", "close");
+            AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", closeAnalysis);
             Destroy(gameObject);
             GameConst.Instance.sdkManager.hidebanner();
         });
@@ -66,9 +66,9 @@ public class GetDiamondDialogController : MonoBehaviour {
             return;
         }
         _canClick = false;
-        var level = new Dictionary<string, string>();
-        level.Add("state", "click");
-        AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", level);
+        var analysis = new Dictionary<string, string>();
+        analysis.Add("state", "click");
+        AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", analysis);
         GameConst.Instance.sdkManager.showRewardVideo("gold_not_enough", () => {
             AudioManager.Instance.PlayEffect(AudioName.get_reward);
             // Count is raised before the dialog closes so the next open offers the next tier.
@@ -76,9 +76,9 @@ public class GetDiamondDialogController : MonoBehaviour {
             Game2dController.Instance.AddDiamond(_diamondCout);
             GloablCanvasManager.Instance.RewardTips(_diamondCout, EarnDialogController.EarnType.DIAMOND);
             RedPointManager.Instance.ResetGiftBagTime();
-            var level1 = new Dictionary<string, string>();
-            level1.Add("state", "close");
-            AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", level1);
+            var closeAnalysis = new Dictionary<string, string>();
+            closeAnalysis.Add("state", "close");
+            AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", closeAnalysis);
             Destroy(gameObject);
             GameConst.Instance.sdkManager.hidebanner();
             _canClick = true;
@@ -94,15 +94,15 @@ public class GetDiamondDialogController : MonoBehaviour {
             if (verify) {
                 AudioManager.Instance.PlayEffect(AudioName.get_reward);
                 DiamondAwardManager.Instance.count++;
-                var level = new Dictionary<string, string>();
-                level.Add("state", "video_" + DiamondAwardManager.Instance.count);
-                AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", level);
+                var analysis = new Dictionary<string, string>();
+                analysis.Add("state", "video_" + DiamondAwardManager.Instance.count);
+                AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", analysis);
                 Game2dController.Instance.AddDiamond(_diamondCout);
                 GloablCanvasManager.Instance.RewardTips(_diamondCout, EarnDialogController.EarnType.DIAMOND);
                 RedPointManager.Instance.ResetGiftBagTime();
-                var level1 = new Dictionary<string, string>();
-                level1.Add("state", "close");
-                AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", level1);
+                var closeAnalysis = new Dictionary<string, string>();
+                closeAnalysis.Add("state", "close");
+                AnalysisManager.Instance.TriggerCustomEvent("daily_diamond", closeAnalysis);
                 AudioManager.Instance.PlayEffect(AudioName.click);
                 Destroy(gameObject);
                 GameConst.Instance.sdkManager.hidebanner();

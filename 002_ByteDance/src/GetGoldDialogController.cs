@@ -31,14 +31,14 @@ public class GetGoldDialogController : MonoBehaviour {
     void Start() {
         Init();
 
-        var level = new Dictionary<string, string>();
-        level.Add("state", "open");
-        AnalysisManager.Instance.TriggerCustomEvent("coin_shortage", level);
+        var analysis = new Dictionary<string, string>();
+        analysis.Add("state", "open");
+        AnalysisManager.Instance.TriggerCustomEvent("coin_shortage", analysis);
         
         CloseText.onClick.AddListener(() => {
-            var level1 = new Dictionary<string, string>();
-            level1.Add("state", "close");
-            AnalysisManager.Instance.TriggerCustomEvent("coin_shortage", level1);
+            var closeAnalysis = new Dictionary<string, string>();
+            closeAnalysis.Add("state", "close");
+            AnalysisManager.Instance.TriggerCustomEvent("coin_shortage", closeAnalysis);
             _closeDialog();
         });
         GetButton.onClick.AddListener(_getGoldClick);
@@ -59,20 +59,20 @@ public class GetGoldDialogController : MonoBehaviour {
     /// </summary>
     public void Init() {
         // 计算解锁当前领取
-        var curLevel = _getUnlockLevel();
-        var mConfig = GameConst.Instance.GetCoinShortage;
-        double price = FastBuyManager.Instance.CalculateMoney(curLevel, StorageManager.Instance.storage.goldBuyCount);
-        double a = 0;
+        var unlockLevel = _getUnlockLevel();
+        var coinShortageConfig = GameConst.Instance.GetCoinShortage;
+        double price = FastBuyManager.Instance.CalculateMoney(unlockLevel, StorageManager.Instance.storage.goldBuyCount);
+        double factor = 0;
         // Levels to 8 use param_a; to 26 the factor falls by param_c per level above 8; beyond
         // that param_d is scaled by 26/level, so level 52 gets half of param_d.
-        if (curLevel <= 8) {
-            a = (float)mConfig["param_a"];
-        } else if (curLevel <= 26) {
-            a = (float)mConfig["param_b"] - (curLevel - 8) * (float)mConfig["param_c"];
+        if (unlockLevel <= 8) {
+            factor = (float)coinShortageConfig["param_a"];
+        } else if (unlockLevel <= 26) {
+            factor = (float)coinShortageConfig["param_b"] - (unlockLevel - 8) * (float)coinShortageConfig["param_c"];
         } else {
-            a = (float)mConfig["param_d"] * (26d / curLevel);
+            factor = (float)coinShortageConfig["param_d"] * (26d / unlockLevel);
         }
-        _getGoldCount = price * a;
+        _getGoldCount = price * factor;
         GoldCountText.text = "+" + EarningsManager.Instance.NumberFormat(_getGoldCount);
     }
 
@@ -96,9 +96,9 @@ public class GetGoldDialogController : MonoBehaviour {
             return;
         }
         _canClick = false;
-        var level = new Dictionary<string, string>();
-        level.Add("state", "click");
-        AnalysisManager.Instance.TriggerCustomEvent("coin_shortage", level);
+        var analysis = new Dictionary<string, string>();
+        analysis.Add("state", "click");
+        AnalysisManager.Instance.TriggerCustomEvent("coin_shortage", analysis);
         GameConst.Instance.sdkManager.showRewardVideo("gold_not_enough", () => {
             StorageManager.Instance.storage.noGoldVideoSuccesCount++;
             AudioManager.Instance.PlayEffect(AudioName.get_reward);
@@ -125,9 +125,9 @@ public class GetGoldDialogController : MonoBehaviour {
         if (code.Equals(_videoCode)) {
             if (verify) {
                 StorageManager.Instance.storage.noGoldVideoSuccesCount++;
-                var level = new Dictionary<string, string>();
-                level.Add("state", "video_" + StorageManager.Instance.storage.noGoldVideoSuccesCount);
-                AnalysisManager.Instance.TriggerCustomEvent("coin_shortage", level);
+                var analysis = new Dictionary<string, string>();
+                analysis.Add("state", "video_" + StorageManager.Instance.storage.noGoldVideoSuccesCount);
+                AnalysisManager.Instance.TriggerCustomEvent("coin_shortage", analysis);
                 AudioManager.Instance.PlayEffect(AudioName.get_reward);
                 StorageManager.Instance.storage.gold += _getGoldCount;
                 GloablCanvasManager.Instance.RewardTips(_getGoldCount, EarnDialogController.EarnType.GOLD);

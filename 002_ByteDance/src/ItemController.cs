@@ -131,9 +131,9 @@ public class ItemController : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         _isBox = true;
         _gunData.level = 0;
         EarningsManager.Instance.ChangeData(_gunData);
-        GameObject obj = GameObject.Instantiate(BoxPrefab, GunPoint.transform);
-        obj.GetComponent<FlyBoxController>().Init(this);
-        return obj;
+        GameObject box = GameObject.Instantiate(BoxPrefab, GunPoint.transform);
+        box.GetComponent<FlyBoxController>().Init(this);
+        return box;
     }
 
     /// <summary>
@@ -167,13 +167,13 @@ public class ItemController : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
 
 
 
-            Dictionary<string, string> dic = new Dictionary<string, string>();
-            dic.Add("state",StorageManager.Instance.storage.level.ToString());
-            AnalysisManager.Instance.TriggerCustomEvent("gun_level", dic);
+            Dictionary<string, string> gunLevelParams = new Dictionary<string, string>();
+            gunLevelParams.Add("state",StorageManager.Instance.storage.level.ToString());
+            AnalysisManager.Instance.TriggerCustomEvent("gun_level", gunLevelParams);
 
-            Dictionary<string, string> dic1 = new Dictionary<string, string>();
-            dic1.Add("state","user"+StorageManager.Instance.storage.ActiveDay+"_"+gunData.level);
-            AnalysisManager.Instance.TriggerCustomEvent("user_gun_level", dic1);
+            Dictionary<string, string> userGunLevelParams = new Dictionary<string, string>();
+            userGunLevelParams.Add("state","user"+StorageManager.Instance.storage.ActiveDay+"_"+gunData.level);
+            AnalysisManager.Instance.TriggerCustomEvent("user_gun_level", userGunLevelParams);
 
 
             // The tutorial checks run in sequence on the same step value, so a step set by one

@@ -11,10 +11,10 @@ public class NoticeItem : MonoBehaviour
     {
         // Expects a "title" string and a "desc" array of strings, each becoming one ContentText
         // copy.
-        TitleText.text = (string)item["title"];        JArray testArr = (JArray)item["desc"];
-        for (int i = 0; i < testArr.Count; i++)
+        TitleText.text = (string)item["title"];        JArray descArr = (JArray)item["desc"];
+        for (int i = 0; i < descArr.Count; i++)
         {
-            Instantiate(ContentText, Content.transform).GetComponent<ContentTextController>().init((string)testArr[i]);
+            Instantiate(ContentText, Content.transform).GetComponent<ContentTextController>().init((string)descArr[i]);
 
         }
         // Rebuilds now so the new lines have their sizes this frame.

@@ -32,8 +32,8 @@ public class NoticeViewController : MonoBehaviour
         for (int i = 0; i < count; i++) {
             var noticeObj = Instantiate(NoticeItem, Content.transform);
             var noticeCon = noticeObj.GetComponent<NoticeItem>();
-            JObject deal = (JObject)UpdateManager.Instance.UpdateParam[i];
-            noticeCon.Init(deal);
+            JObject noticeData = (JObject)UpdateManager.Instance.UpdateParam[i];
+            noticeCon.Init(noticeData);
         }
 
         // The layout is rebuilt after a short delay so the new items have a size first.

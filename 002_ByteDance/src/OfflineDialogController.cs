@@ -25,7 +25,7 @@ public class OfflineDialogController : MonoBehaviour
     public Text GoldText;
     public Text SkinRateText;
     private double _goldCount;
-    private double _tempGoldCount;
+    private double _baseGoldCount;
     private bool _isMuilt = true;
 
     //操作
@@ -66,7 +66,7 @@ public class OfflineDialogController : MonoBehaviour
         AudioManager.Instance.PlayEffect(AudioName.reward);
 
         // The base amount is kept apart so toggling can recompute the payout without compounding.
-        _tempGoldCount = goldCount;
+        _baseGoldCount = goldCount;
         OnToggleClick(true);
 
         CloseButton.onClick.AddListener(() =>
@@ -114,12 +114,12 @@ public class OfflineDialogController : MonoBehaviour
         {
             // Payout is base times the video rate, e.g. 500 gold at rate 3 gives 1500.
             int rate = GameConst.Instance.GetVideoRewardRate;
-            _goldCount = _tempGoldCount * rate;
+            _goldCount = _baseGoldCount * rate;
             GetButtonText.text = rate + "倍领取";
         }
         else
         {
-            _goldCount = _tempGoldCount;
+            _goldCount = _baseGoldCount;
             GetButtonText.text = "领取";
         }
         GoldText.text = "+" + EarningsManager.Instance.NumberFormat(_goldCount);

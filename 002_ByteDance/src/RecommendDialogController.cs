@@ -79,7 +79,7 @@ public class RecommendDialogController : MonoBehaviour
         BlackButton.onClick.AddListener(_clickBlackButton);
 
         // The close button is revealed only after a delay of 2.
-        CustomTimer customTimer = Loom.QueueOnMainThreadWithDely(() =>
+        Loom.QueueOnMainThreadWithDely(() =>
         {
             if (CloseButton)
             {
@@ -257,7 +257,7 @@ public class RecommendDialogController : MonoBehaviour
             go = ResourceManager.Instance.LoadResource("ShopGunItem/" + "Mauser");
         }
 
-        GameObject item = Instantiate(go, GunContainer.transform);
+        Instantiate(go, GunContainer.transform);
     }
 
     public void _onVideoClose(string code, RewardVideoAd rewardAD)

@@ -24,8 +24,8 @@ public class RewardItemController : MonoBehaviour
 
         RewardText.text = skinConfig.Name;
 
-        string name = SkinManager.Instance.GetSkinPrefabName(level, skinID);
-        GameObject go = ResourceManager.Instance.LoadResource("ShopGunItem/" + name);
+        string prefabName = SkinManager.Instance.GetSkinPrefabName(level, skinID);
+        GameObject go = ResourceManager.Instance.LoadResource("ShopGunItem/" + prefabName);
         if (!go)
         {
             go = ResourceManager.Instance.LoadResource("ShopGunItem/" + "Mauser");

@@ -116,7 +116,7 @@ public class SettingViewController : MonoBehaviour
         }
         else
         {
-            bg.color = new Color(255, 255, 255, 255); ;
+            bg.color = new Color(255, 255, 255, 255);
         }
         
     }
@@ -136,7 +136,7 @@ public class SettingViewController : MonoBehaviour
         // check allows it.
         if(GameConst.Instance.homepage_button_delayed > 0 && GameConst.Instance.sdkManager.checkIntervalTimeShowCloseBtnInteraction())
         {
-            CustomTimer customTimer = Loom.QueueOnMainThreadWithDely(()=>
+            Loom.QueueOnMainThreadWithDely(()=>
             {
                 GameConst.Instance.sdkManager.showInteraction("halfscreen_homepage_button");
             }, GameConst.Instance.homepage_button_delayed); 

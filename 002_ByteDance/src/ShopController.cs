@@ -33,22 +33,21 @@ public class ShopController : MonoBehaviour
     private List<PrivilegeItemController> _privilegeItemControllers = new List<PrivilegeItemController>();
     private List<ShopItemController> _shopItemControllers = new List<ShopItemController>();
     /// <summary>
-    /// The button handlers use this field; the float index inside InitWeaponItem shadows it and
-    /// only sets the scroll position.
+    /// The open tab; the tab button handlers switch it.
     /// </summary>
-    int index = 1; // 1 - weapon 2 - privilege
+    int _tabIndex = 1; // 1 - weapon 2 - privilege
 
     Task<RewardVideoAd> _loadTask;
     // Start is called before the first frame update
     void Start()
     {
-        Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic.Add("state", "open");
-        AnalysisManager.Instance.TriggerCustomEvent("free_gun", dic);
+        Dictionary<string, string> analysis = new Dictionary<string, string>();
+        analysis.Add("state", "open");
+        AnalysisManager.Instance.TriggerCustomEvent("free_gun", analysis);
         CloseButton.onClick.AddListener(()=>{
-          Dictionary<string, string> closeDic = new Dictionary<string, string>();
-            closeDic.Add("state", "close");
-            AnalysisManager.Instance.TriggerCustomEvent("free_gun", closeDic);
+          Dictionary<string, string> closeAnalysis = new Dictionary<string, string>();
+            closeAnalysis.Add("state", "close");
+            AnalysisManager.Instance.TriggerCustomEvent("free_gun", closeAnalysis);
             Close();
         });
         WeaponButton.onClick.AddListener(_clickWeaponButton);
@@ -60,8 +59,8 @@ public class ShopController : MonoBehaviour
 
     private void _clickWeaponButton()
     {
-        if (index == 1) return;
-        index = 1;
+        if (_tabIndex == 1) return;
+        _tabIndex = 1;
         WeaponImage.sprite = WeaponYellowSprite;
         PrivilegeImage.sprite = PrivilegeBlueSprite;
         WeaponList.SetActive(true);
@@ -69,8 +68,8 @@ public class ShopController : MonoBehaviour
     }
     public void _clickPrivilegeButton()
     {
-        if (index == 2) return;
-        index = 2;
+        if (_tabIndex == 2) return;
+        _tabIndex = 2;
         WeaponImage.sprite = WeaponBlueSprite;
         PrivilegeImage.sprite = PrivilegeYellowSprite;
         RedPoint.SetActive(false);
@@ -101,7 +100,7 @@ public class ShopController : MonoBehaviour
         for (int i = 1; i <= 50; i++)
         {
             var obj = GameObject.Instantiate(ItemPrefab, Content.transform);
-            ShopItemController scrpit = obj.GetComponent<ShopItemController>();
+            ShopItemController shopItem = obj.GetComponent<ShopItemController>();
 
             // In the early game (L≤5), only level 1 is sold, for gold; levels 2 to 4 show as
             // unlocking at level 6.
@@ -109,12 +108,12 @@ public class ShopController : MonoBehaviour
             {
                 if (i == 1)
                 {
-                    scrpit.Init(priceType.gold, i, FastBuyManager.Instance.GetInitialPrice(1), StorageManager.Instance.storage.goldBuyCount[0]);
+                    shopItem.Init(priceType.gold, i, FastBuyManager.Instance.GetInitialPrice(1), StorageManager.Instance.storage.goldBuyCount[0]);
                 }
                 else if (i <= 4)
                 {
-                    scrpit.UnLevle = 6;
-                    scrpit.Init(priceType.canBuy, i, 0, 0);
+                    shopItem.UnLevle = 6;
+                    shopItem.Init(priceType.canBuy, i, 0, 0);
                 }
 
             }
@@ -123,34 +122,34 @@ public class ShopController : MonoBehaviour
                 var gold = FastBuyManager.Instance.GetInitialPrice(i);
 
                 var count = StorageManager.Instance.storage.goldBuyCount[i - 1];
-                scrpit.Init(priceType.gold, i, gold, count);
+                shopItem.Init(priceType.gold, i, gold, count);
             }
             else if (StorageManager.Instance.storage.level - 2 >= i)
             {
                 var diamon = ConfigManager.Instance.shopInfo.diamondCost[i - 1];
                 var count = StorageManager.Instance.storage.diamondBuyCount[i - 1];
-                scrpit.Init(priceType.diamond, i, diamon, count);
+                shopItem.Init(priceType.diamond, i, diamon, count);
             }
             else
             {
-                scrpit.UnLevle = i + 2;
-                scrpit.Init(priceType.canBuy, i, 0, 0);
+                shopItem.UnLevle = i + 2;
+                shopItem.Init(priceType.canBuy, i, 0, 0);
             }
-            scrpit.BuyButton.onClick.AddListener(() =>
+            shopItem.BuyButton.onClick.AddListener(() =>
             {
 
-                ClickItem(scrpit);
+                ClickItem(shopItem);
             });
             // The free offer is shown on exactly one row, level L-GetFreeLevel, once L reaches
             // FreeCtrlLevel, and only while canFreeGet is set.
             if (StorageManager.Instance.storage.level >= GameConst.Instance.FreeCtrlLevel && StorageManager.Instance.storage.level - GameConst.Instance.GetFreeLevel == i && EarningsManager.Instance.canFreeGet)
             {
-                scrpit.FreeGetButton.gameObject.SetActive(true);
-                scrpit.FreeGetButton.onClick.AddListener(() =>
+                shopItem.FreeGetButton.gameObject.SetActive(true);
+                shopItem.FreeGetButton.onClick.AddListener(() =>
                 {
-                    Dictionary<string, string> dic = new Dictionary<string, string>();
-                    dic.Add("state", "click");
-                    AnalysisManager.Instance.TriggerCustomEvent("free_gun", dic);
+                    Dictionary<string, string> analysis = new Dictionary<string, string>();
+                    analysis.Add("state", "click");
+                    AnalysisManager.Instance.TriggerCustomEvent("free_gun", analysis);
                     if (Game2dController.Instance.GetUnActiveItem() <= 0)
                     {
 
@@ -173,31 +172,31 @@ public class ShopController : MonoBehaviour
                 });
             }
 
-            _shopItemControllers.Add(scrpit);
+            _shopItemControllers.Add(shopItem);
         }
         //滚动位置
-        float index = 0;
+        float scrollRow = 0;
         if (StorageManager.Instance.storage.level <= 5){
-           index = 1;
+           scrollRow = 1;
         }else{
-            index = StorageManager.Instance.storage.level - 4;
+            scrollRow = StorageManager.Instance.storage.level - 4;
         }
         if (StorageManager.Instance.storage.level >= GameConst.Instance.FreeCtrlLevel && EarningsManager.Instance.canFreeGet) {
-            index = StorageManager.Instance.storage.level - GameConst.Instance.GetFreeLevel;
+            scrollRow = StorageManager.Instance.storage.level - GameConst.Instance.GetFreeLevel;
         }
         // 0.021706099 is the normalized scroll step per row, so row n lands at 1-(n-1)*step; for
         // example, row 5 gives 1-4*0.0217 ≈ 0.913.
-        float a = (index - 1) * 0.021706099f;
-        scrollRect.verticalScrollbar.value = 1 - a;
+        float scrollOffset = (scrollRow - 1) * 0.021706099f;
+        scrollRect.verticalScrollbar.value = 1 - scrollOffset;
     }
     public void InitPrivilegeItem(){
         for (int i = 0; i < PrivilegeManager.Instance.dataList.Count; i++)
         {
             var obj = GameObject.Instantiate(PrivilegeItemPrefab, PrivilegeContent.transform);
-            PrivilegeItemController scrpit = obj.GetComponent<PrivilegeItemController>();
-            scrpit.Init(PrivilegeManager.Instance.dataList[i],this);
-            _privilegeItemControllers.Add(scrpit);
-            scrpit.InitButton();
+            PrivilegeItemController privilegeItem = obj.GetComponent<PrivilegeItemController>();
+            privilegeItem.Init(PrivilegeManager.Instance.dataList[i],this);
+            _privilegeItemControllers.Add(privilegeItem);
+            privilegeItem.InitButton();
         }
     }
     public void UpdatePrivilegeItem(){
@@ -320,9 +319,9 @@ public class ShopController : MonoBehaviour
             {
                 _freeGet();
                 StorageManager.Instance.storage.freeGetVideoSuccesCount++;
-                Dictionary<string, string> dic = new Dictionary<string, string>();
-                dic.Add("state", "video_"+StorageManager.Instance.storage.freeGetVideoSuccesCount);
-                AnalysisManager.Instance.TriggerCustomEvent("free_gun", dic);
+                Dictionary<string, string> analysis = new Dictionary<string, string>();
+                analysis.Add("state", "video_"+StorageManager.Instance.storage.freeGetVideoSuccesCount);
+                AnalysisManager.Instance.TriggerCustomEvent("free_gun", analysis);
             }
             else
             {

@@ -59,10 +59,10 @@ public class ShopItemController : MonoBehaviour
     /// Levels above the player's stored level show "????" and a lock image instead of loading the
     /// gun model.
     /// </summary>
-    public void Init(priceType type,int level,double initialPrice =0,int itme=0)
+    public void Init(priceType type,int level,double initialPrice =0,int time=0)
     {
         _type = type;
-        _time = itme;
+        _time = time;
         _level = level;
         _initialPrice = initialPrice;
         LevelText.text = "等级"+_level;

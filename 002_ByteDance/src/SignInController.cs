@@ -50,12 +50,12 @@ public class SignInController : MonoBehaviour
     void OnEnable() {
         // The ad manager raises these events for every slot, so each handler filters on its own
         // slot code. Unsubscribing in OnDisable keeps a destroyed dialog from receiving them.
-        BUAdManager.Instance.OnRewardVerify += _getOfflineReward;
+        BUAdManager.Instance.OnRewardVerify += _getVideoReward;
         BUAdManager.Instance.OnRewardAdClose += _onVideoClose;
     }
 
     void OnDisable() {
-        BUAdManager.Instance.OnRewardVerify -= _getOfflineReward;
+        BUAdManager.Instance.OnRewardVerify -= _getVideoReward;
         BUAdManager.Instance.OnRewardAdClose -= _onVideoClose;
     }
 
@@ -63,7 +63,7 @@ public class SignInController : MonoBehaviour
     /// This is the SDK verify callback. The first slot pays the doubled daily award. The second
     /// slot pays one more plain award and closes the dialog. Any other code only re-enables clicks.
     /// </summary>
-    private void _getOfflineReward(string code, RewardVideoAd rewardAD, bool verify, int rewardNum, string rewardName) {
+    private void _getVideoReward(string code, RewardVideoAd rewardAD, bool verify, int rewardNum, string rewardName) {
         // From day 7 onward every day pays the seventh reward. For example, dayCount 9 uses index
         // 6.
         int day = StorageManager.Instance.storage.dayCount > 6 ? 6 : StorageManager.Instance.storage.dayCount;

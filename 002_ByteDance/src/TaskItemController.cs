@@ -53,7 +53,7 @@ public class TaskItemController : MonoBehaviour
         float currTimes = data.times >= 0 ? data.times : data.needTimes;
         ProgressTex.text = currTimes + "/" + data.needTimes;
         // If needTimes is 0 the float division gives NaN or infinity.
-        TaskProgress.value = (float)currTimes/(float)data.needTimes;
+        TaskProgress.value = currTimes/(float)data.needTimes;
         CanGetButtonText.text = "领取 +" + data.prizeNum;
         GetButtonText.text = "领取 +" + data.prizeNum;
 

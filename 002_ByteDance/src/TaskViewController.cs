@@ -16,9 +16,9 @@ public class TaskViewController : MonoBehaviour
     {
         // Award time is refreshed before the list is built so the task items read current values.
         DiamondAwardManager.Instance.UpdateAwardTime();
-        Dictionary<string, string> _analysisDic = new Dictionary<string, string>();
-        _analysisDic.Add("state", "open");
-        AnalysisManager.Instance.TriggerCustomEvent("daily_mission", _analysisDic);
+        Dictionary<string, string> analysis = new Dictionary<string, string>();
+        analysis.Add("state", "open");
+        AnalysisManager.Instance.TriggerCustomEvent("daily_mission", analysis);
         CloseButton.onClick.AddListener(Close);
         InitItem();
     }
@@ -38,9 +38,9 @@ public class TaskViewController : MonoBehaviour
     }
     private void Close()
     {
-        Dictionary<string, string> _analysisDic = new Dictionary<string, string>();
-        _analysisDic.Add("state", "close");
-        AnalysisManager.Instance.TriggerCustomEvent("daily_mission", _analysisDic);
+        Dictionary<string, string> analysis = new Dictionary<string, string>();
+        analysis.Add("state", "close");
+        AnalysisManager.Instance.TriggerCustomEvent("daily_mission", analysis);
         Destroy(this.gameObject);
         // The interstitial is scheduled after Destroy; that still works because Destroy only takes
         // effect at the end of the frame and the queued callback does not touch this object.

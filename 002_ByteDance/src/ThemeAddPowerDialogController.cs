@@ -26,15 +26,15 @@ public class ThemeAddPowerDialogController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        Dictionary<string, string> _analysisDic = new Dictionary<string, string>();
-        _analysisDic.Add("state", "open");
-        AnalysisManager.Instance.TriggerCustomEvent("physical", _analysisDic);
+        Dictionary<string, string> analysis = new Dictionary<string, string>();
+        analysis.Add("state", "open");
+        AnalysisManager.Instance.TriggerCustomEvent("physical", analysis);
 
         CloseButton.onClick.AddListener(() =>
         {
-            Dictionary<string, string> _closeDic = new Dictionary<string, string>();
-            _closeDic.Add("state", "close");
-            AnalysisManager.Instance.TriggerCustomEvent("physical", _closeDic);
+            Dictionary<string, string> closeAnalysis = new Dictionary<string, string>();
+            closeAnalysis.Add("state", "close");
+            AnalysisManager.Instance.TriggerCustomEvent("physical", closeAnalysis);
             Destroy(this.gameObject);
         });
         GetButton.onClick.AddListener(_clickGetButton);
@@ -59,9 +59,9 @@ public class ThemeAddPowerDialogController : MonoBehaviour
 
     private void _addPower()
     {
-        Dictionary<string, string> _analysisDic = new Dictionary<string, string>();
-        _analysisDic.Add("state", "success");
-        AnalysisManager.Instance.TriggerCustomEvent("physical", _analysisDic);
+        Dictionary<string, string> analysis = new Dictionary<string, string>();
+        analysis.Add("state", "success");
+        AnalysisManager.Instance.TriggerCustomEvent("physical", analysis);
 
         // Example: power 4, PowerAddCout 3, max 5 gives 7, which is clamped down to 5.
         StorageManager.Instance.storage.themePower += GameConst.Instance.PowerAddCout;

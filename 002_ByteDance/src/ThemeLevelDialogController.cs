@@ -188,8 +188,8 @@ public class ThemeLevelDialogController : MonoBehaviour
             }
             else
             {
-                TaskData Data = ThemeManager.Instance.TaskData[ThemeManager.Instance.themeData[ThemeManager.Instance.MyTheme].TaskKey];
-                _setTaskView(Data);
+                TaskData data = ThemeManager.Instance.TaskData[ThemeManager.Instance.themeData[ThemeManager.Instance.MyTheme].TaskKey];
+                _setTaskView(data);
             }
 
         }
@@ -203,7 +203,7 @@ public class ThemeLevelDialogController : MonoBehaviour
     {
         // A negative times value marks a claimed task, so the full needTimes count is shown
         // instead; for example, -1 of 5 shows 5/5.
-        float _curTime = data.times >= 0 ? data.times : data.needTimes;
+        float currentTimes = data.times >= 0 ? data.times : data.needTimes;
         TaskAward.gameObject.SetActive(true);
         TaskAward.text = "即可领取+" + data.prizeNum;
         if (data.canReceivePrize) //可领取
@@ -212,7 +212,7 @@ public class ThemeLevelDialogController : MonoBehaviour
             UnOpenButton.gameObject.SetActive(false);
             OverGetButton.gameObject.SetActive(false);
             AwaitGetAwardButton.gameObject.SetActive(false);
-            TaskDsc.text = data.taskDesc + "<color=#1EFF00>(" + _curTime + "/" + data.needTimes + ")</color>";
+            TaskDsc.text = data.taskDesc + "<color=#1EFF00>(" + currentTimes + "/" + data.needTimes + ")</color>";
         }
         else
         {
@@ -223,7 +223,7 @@ public class ThemeLevelDialogController : MonoBehaviour
                 UnOpenButton.gameObject.SetActive(false);
                 OverGetButton.gameObject.SetActive(true);
                 AwaitGetAwardButton.gameObject.SetActive(false);
-                TaskDsc.text = data.taskDesc + "(" + _curTime + "/" + data.needTimes + ")";
+                TaskDsc.text = data.taskDesc + "(" + currentTimes + "/" + data.needTimes + ")";
             }
             else
             {
@@ -232,7 +232,7 @@ public class ThemeLevelDialogController : MonoBehaviour
                 UnOpenButton.gameObject.SetActive(false);
                 OverGetButton.gameObject.SetActive(false);
                 AwaitGetAwardButton.gameObject.SetActive(true);
-                TaskDsc.text = $"{data.taskDesc}(<color=#FF002E>{_curTime}</color>/{data.needTimes})";
+                TaskDsc.text = $"{data.taskDesc}(<color=#FF002E>{currentTimes}</color>/{data.needTimes})";
             }
         }
     }
@@ -295,9 +295,9 @@ public class ThemeLevelDialogController : MonoBehaviour
 
     private void _clickBlackButton()
     {
-        Dictionary<string, string> _analysisDic = new Dictionary<string, string>();
-        _analysisDic.Add("state", "close");
-        AnalysisManager.Instance.TriggerCustomEvent("challenge_daily_mission", _analysisDic);
+        Dictionary<string, string> analysis = new Dictionary<string, string>();
+        analysis.Add("state", "close");
+        AnalysisManager.Instance.TriggerCustomEvent("challenge_daily_mission", analysis);
         Destroy(this.gameObject);
         Game2dController.Instance.CloseThemeTutorial();
     }
@@ -320,17 +320,17 @@ public class ThemeLevelDialogController : MonoBehaviour
     }
     private void _getAward()
     {
-        Dictionary<string, string> _analysisDic = new Dictionary<string, string>();
+        Dictionary<string, string> analysis = new Dictionary<string, string>();
         // The analytics state is the task key of the theme that was claimed.
-        _analysisDic.Add("state", ThemeManager.Instance.themeData[taskTheme].TaskKey);
-        AnalysisManager.Instance.TriggerCustomEvent("challenge_daily_mission", _analysisDic);
+        analysis.Add("state", ThemeManager.Instance.themeData[taskTheme].TaskKey);
+        AnalysisManager.Instance.TriggerCustomEvent("challenge_daily_mission", analysis);
         TaskData data = ThemeManager.Instance.TaskData[ThemeManager.Instance.themeData[taskTheme].TaskKey];
         AudioManager.Instance.PlayEffect(AudioName.get_reward);
         Game2dController.Instance.AddDiamond(data.prizeNum);
         // The view is redrawn from the state GetTaskPrize returns, so the button moves to its
         // claimed state.
-        TaskData _newdata = ThemeManager.Instance.GetTaskPrize(data.type);
-        _setTaskView(_newdata);
+        TaskData newData = ThemeManager.Instance.GetTaskPrize(data.type);
+        _setTaskView(newData);
         GloablCanvasManager.Instance.RewardTips(data.prizeNum, EarnDialogController.EarnType.DIAMOND, null, true);
         _canClick = true;
     }

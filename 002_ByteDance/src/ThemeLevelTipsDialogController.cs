@@ -25,8 +25,8 @@ public class ThemeLevelTipsDialogController : MonoBehaviour
             int level = ThemeManager.Instance.themeData[ThemeManager.Instance.MyTheme].UnlockLevel;
             LevelTipsText.text = "推荐挑战等级LV." + level;
 
-            string name = SkinManager.Instance.GetEquipSkinPrefabName(level);
-            GameObject go = ResourceManager.Instance.LoadResource("ShopGunItem/" + name);
+            string prefabName = SkinManager.Instance.GetEquipSkinPrefabName(level);
+            GameObject go = ResourceManager.Instance.LoadResource("ShopGunItem/" + prefabName);
             // Falls back to the Mauser prefab when no prefab exists for the skin name.
             go = go ? go : ResourceManager.Instance.LoadResource("ShopGunItem/Mauser");
             Instantiate(go, GunContainer.transform);

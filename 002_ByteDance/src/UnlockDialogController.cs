@@ -68,7 +68,7 @@ public class UnlockDialogController : MonoBehaviour
             GetVideoButton.gameObject.SetActive(false);
             if (GameConst.Instance.original_ad_show == 1)
             {
-                void Func()
+                void ShowVideoButton()
                 {
                     // The dialog may have closed before the delay ran out.
                     if (this == null) return;
@@ -77,7 +77,7 @@ public class UnlockDialogController : MonoBehaviour
                     // appears.
                     Invoke(nameof(showfeed), GameConst.Instance.original_ad_delay_time);
                 }
-                Loom.QueueOnMainThreadWithDely(Func,GameConst.Instance.next_button_delayed);
+                Loom.QueueOnMainThreadWithDely(ShowVideoButton,GameConst.Instance.next_button_delayed);
             }
             else
             {

@@ -46,21 +46,21 @@ public class UpdateGunDialogController : MonoBehaviour
         
         _startLevel = startLevel;
         _targetLevel = targetLevel;
-        var prefabeName1 = SkinManager.Instance.GetEquipSkinPrefabName(startLevel);
-        var gunName1 = SkinManager.Instance.GetShowName(startLevel);
-        GameObject gun1 = ResourceManager.Instance.LoadResource("ShopGunItem/" + prefabeName1);
-        gun1 = gun1 ? gun1 : ResourceManager.Instance.LoadResource("ShopGunItem/Mauser");
-        Instantiate(gun1, StartGun.transform);
+        var startPrefabName = SkinManager.Instance.GetEquipSkinPrefabName(startLevel);
+        var startShowName = SkinManager.Instance.GetShowName(startLevel);
+        GameObject startGunPrefab = ResourceManager.Instance.LoadResource("ShopGunItem/" + startPrefabName);
+        startGunPrefab = startGunPrefab ? startGunPrefab : ResourceManager.Instance.LoadResource("ShopGunItem/Mauser");
+        Instantiate(startGunPrefab, StartGun.transform);
         StartLevel.text = "LV." + _startLevel;
-        StartGunName.text = gunName1;
+        StartGunName.text = startShowName;
 
-        var prefabeName2 = SkinManager.Instance.GetEquipSkinPrefabName(targetLevel);
-        var gunName2 = SkinManager.Instance.GetShowName(targetLevel);
-        GameObject gun2 = ResourceManager.Instance.LoadResource("ShopGunItem/" + prefabeName2);
-        gun2 = gun2 ? gun2 : ResourceManager.Instance.LoadResource("ShopGunItem/Mauser");
-        Instantiate(gun2, TargetGun.transform);
+        var targetPrefabName = SkinManager.Instance.GetEquipSkinPrefabName(targetLevel);
+        var targetShowName = SkinManager.Instance.GetShowName(targetLevel);
+        GameObject targetGunPrefab = ResourceManager.Instance.LoadResource("ShopGunItem/" + targetPrefabName);
+        targetGunPrefab = targetGunPrefab ? targetGunPrefab : ResourceManager.Instance.LoadResource("ShopGunItem/Mauser");
+        Instantiate(targetGunPrefab, TargetGun.transform);
         TargetLevel.text = "LV." + _targetLevel;
-        TargetGunName.text = gunName2;
+        TargetGunName.text = targetShowName;
         CloseButton.onClick.AddListener(() =>
         {
             // Declining still buys a gun, passing 0 instead of the target level.

@@ -30,23 +30,23 @@ public class WebViewController : MonoBehaviour
             enableWKWebView: false, 
             started: (msg) => { Debug.Log(string.Format("CallOnStarted[{0}]", msg)); });
             
-        var corner = RectTransformToScreenSpace(_rectTransform);
+        var corners = RectTransformToScreenSpace(_rectTransform);
         
         // Margins are distances from each screen edge: left and bottom come from the lower-left
         // corner, right and top from the width and height minus the upper-right corner.
-        _webViewObject.SetMargins((int)corner[0].x, (int)corner[0].y, Screen.width - (int)corner[1].x,  Screen.height - (int)corner[1].y);
+        _webViewObject.SetMargins((int)corners[0].x, (int)corners[0].y, Screen.width - (int)corners[1].x,  Screen.height - (int)corners[1].y);
         _webViewObject.LoadURL("https://static.game.example/game-static/g18/web1.0/index.html");
 
     }
 
-    public Vector2[] RectTransformToScreenSpace(RectTransform transform)
+    public Vector2[] RectTransformToScreenSpace(RectTransform rectTransform)
     {
-        var returnArr = new Vector2[2];
-        var temp = new Vector3[4];
-        transform.GetWorldCorners(temp);
+        var screenCorners = new Vector2[2];
+        var worldCorners = new Vector3[4];
+        rectTransform.GetWorldCorners(worldCorners);
         // Corners 0 and 2 of GetWorldCorners are the bottom-left and top-right.
-        returnArr[0] = RectTransformUtility.WorldToScreenPoint(UICamera, temp[0]);
-        returnArr[1] = RectTransformUtility.WorldToScreenPoint(UICamera, temp[2]);
-        return returnArr;
+        screenCorners[0] = RectTransformUtility.WorldToScreenPoint(UICamera, worldCorners[0]);
+        screenCorners[1] = RectTransformUtility.WorldToScreenPoint(UICamera, worldCorners[2]);
+        return screenCorners;
     }
 }
