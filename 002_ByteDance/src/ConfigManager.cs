@@ -209,9 +209,10 @@ public class ConfigManager
                 // An empty body is treated as a failed load and retried one second later on the
                 // main thread with the same arguments, with no limit, so a file that stays empty
                 // keeps retrying and its task never completes.
-                if (www.downloadHandler.text.Length <= 0)
+                string text = www.downloadHandler.text;
+                www.Dispose();
+                if (text.Length <= 0)
                 {
-                    www.Dispose();
                     Loom.QueueOnMainThreadWithDely(() =>
                     {
                         Debug.LogError("重新加载" + nameUrl);
@@ -220,8 +221,7 @@ public class ConfigManager
                     return;
                 }
                 
-                action(url, www.downloadHandler.text);
-                www.Dispose();
+                action(url, text);
                 // The callback is invoked without a null check, so every caller that passes an
                 // action must also pass a callback.
                 callback(true);
