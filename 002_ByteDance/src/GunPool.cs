@@ -39,18 +39,18 @@ public class GunPool : MonoBehaviour
     /// </summary>
     public GameObject GetObject(GameObject prefab, Transform parent, GameType.PoolType type)
     {
-        GameObject pooled = null;
+        GameObject instance = null;
 
         if (poolsDictionary[type].Count == 0)
-            pooled = Instantiate(prefab, parent);
+            instance = Instantiate(prefab, parent);
         else
         {
-            pooled = poolsDictionary[type][0];
-            pooled.SetActive(true);
-            poolsDictionary[type].Remove(pooled);
+            instance = poolsDictionary[type][0];
+            instance.SetActive(true);
+            poolsDictionary[type].Remove(instance);
         }
 
-        return pooled;
+        return instance;
     }
 
     public void RemoveObject(GameObject obj, GameType.PoolType type)
